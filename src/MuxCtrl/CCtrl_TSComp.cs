@@ -1,0 +1,722 @@
+using System;
+using System.Collections;
+using System.Runtime.Remoting;
+using MuxBase;
+using Ctrl;
+using TS_Wapper;
+using MuxCommon;
+using MuxParamReader;
+
+namespace MuxCtrl
+{
+	internal sealed class CCtrl_TSComp : MuxBase.MuxWNotice, IMUXCtrl
+	{
+		// TSMainType - 2014/1/17 - start
+		public class TSServerStruct
+		{
+			public string serverName;
+			public System.Int32 port;
+		}
+
+		public class TSRemoteStruct
+		{
+			public TSServerStruct [] tsServerInfo;
+			public string clientName;
+		}
+		// TSMainType - 2014/1/17 - end
+		
+		MuxCommon.StatusInfo errorStatus;
+		MuxBase.WarningDelegate tsCompWarningDelegate;
+		MuxParamReader.CParamReader paramReader;
+		CompStatus tsCompSts;
+		System.Collections.ArrayList m2tsCreateGroupList;
+		uint tsSequenceCount;
+		uint currentSeqCnt;
+		uint seqIfoEsCount;
+		uint currentESCnt;
+		MuxParamReader.CreateGroup currentGroup;
+
+		private TSExecuteInfo defaultTSExecuteInfo;
+		
+		string currentTSFile;
+		bool isAlreadyAttached;
+		
+		// TSMainType - 2014/1/17 - start
+		enum TsStage
+		{
+			TSS_IDLE,
+			TSS_INITIALIZE,
+			TSS_M2TS,
+			TSS_SET_APP_TYPE,
+			TSS_ADDES,
+			TSS_SET_COPY_PERM_IND,
+			TSS_ADD_STC_SEQ,
+			TSS_SET_CAP_SERV_DESC,
+			TSS_SET_MUX_OPTION,
+			TSS_SET_HDMV_COPY_CTRL_DESC,
+			TSS_SET_SYSTEM_USE_DESC,
+			TSS_SET_BUFFER_SIZE,
+			TSS_SET_DRIVE_TYPE,
+			TSS_ATTACH_M2TS,
+			TSS_SET_ANGLE_MODE,
+			TSS_SET_CONNECTION_MODE,
+			TSS_CREATE,
+			TSS_GET_PROGRESS,
+			TSS_CLEAN,
+			TSS_TERMINATION,
+			TSS_ERROR = 20
+		};
+
+		private class TSExecuteInfo
+		{
+			public TS_Wapper.ITSComp excuteTsComp;
+			public TsStage excuteTsCurrentStage;
+			public string excuteTsServerName;
+			public int excuteTsPort;
+			
+			public Ctrl.StatusMsg excuteTsStatus;
+			public System.String excuteTsClipFilename;
+		}
+		// TSMainType - 2014/1/17 - end
+		
+		TSExecuteInfo [] tsExecInfoList;
+		int currentExecNum;
+		
+		// TSMainType - 2014/1/17 - start
+		string currentFile;
+		
+		public sealed override bool Cancel()
+		{
+			try
+			{
+				if (this.TSCompSts != CompStatus.COMP_STS_ERROR)
+				{
+					this.TSCompSts = CompStatus.COMP_STS_CANCEL;
+				}
+				
+				for (int i = 0; tsExecInfoList.Length > i; i++)
+				{
+					System.Threading.Monitor.Enter(this);
+					
+					try
+					{
+						if (tsExecInfoList[i].excuteTsComp != null)
+						{
+							tsExecInfoList[i].excuteTsComp.Cancel();
+						}
+					}
+					finally
+					{
+						System.Threading.Monitor.Exit(this);
+					}
+				}
+			}
+			catch (System.Exception e)
+			{
+				if (e.GetType().ReferenceEquals(typeof(MuxBase.MuxApplicationException)))
+				{
+					throw (e);
+				}
+				else
+				{
+					this.ThrowMuxErr(MuxStatusCode.M1F_C_MAIN, e.Message);
+				}
+			}
+			
+			return true;
+		}
+
+		public sealed override bool Pause()
+		{
+			
+			try
+			{
+				for (int i = 0; tsExecInfoList.Length > i; i++)
+				{
+					System.Threading.Monitor.Enter(this);
+					
+					try
+					{
+						if (tsExecInfoList[i].excuteTsComp != null)
+						{
+							if (!tsExecInfoList[i].excuteTsComp.Pause())
+							{
+								return false;
+							}
+						}
+					}
+					finally
+					{
+						System.Threading.Monitor.Exit(this);
+					}
+				}
+			}
+			catch (System.Exception e)
+			{
+				if (e.GetType().ReferenceEquals(typeof(MuxBase.MuxApplicationException)))
+				{
+					throw (e);
+				}
+				else
+				{
+					this.ThrowMuxErr(MuxStatusCode.M1F_C_MAIN, e.Message);
+				}
+			}
+			
+			return true;
+		}
+
+		public sealed override bool Resume()
+		{
+			try
+			{
+				for (int i = 0; tsExecInfoList.Length > i; i++)
+				{
+					
+					System.Threading.Monitor.Enter(this);
+					
+					try
+					{
+						if (tsExecInfoList[i].excuteTsComp != null)
+						{
+							if (!tsExecInfoList[i].excuteTsComp.Resume())
+							{
+								return false;
+							}
+						}
+					}
+					finally
+					{
+						System.Threading.Monitor.Exit(this);
+					}
+				}
+			}
+			catch (System.Exception e)
+			{
+				if (e.GetType().ReferenceEquals(typeof(MuxBase.MuxApplicationException)))
+				{
+					throw (e);
+				}
+				else
+				{
+					this.ThrowMuxErr(MuxStatusCode.M1F_C_MAIN, e.Message);
+				}
+			}
+			
+			return true;
+		}
+
+		// TSMainType - 2014/1/17 - start
+		public bool Termination(int millisecondsTimeout)
+		{
+			try
+			{
+				if (null == tsExecInfoList)
+				{
+					return true;
+				}
+				
+				for (int i = 0; tsExecInfoList.Length > i; i++)
+				{
+					if (tsExecInfoList[i].excuteTsComp == null) continue;
+					
+					tsExecInfoList[i].excuteTsComp.Termination(millisecondsTimeout);
+				}
+				
+				this.TSCompSts = CompStatus.COMP_STS_COMPLETE;
+			}
+			catch (System.Exception e)
+			{
+				if (e.GetType().ReferenceEquals(typeof(MuxBase.MuxApplicationException)))
+				{
+					throw (e);
+				}
+				else
+				{
+					this.ThrowMuxErr(MuxStatusCode.M1F_C_MAIN, e.Message);
+				}
+			}
+			
+			return true;
+		}
+		// TSMainType - 2014/1/17 - end
+
+		public sealed override void GetStatus(ref Ctrl.StatusMsg sm)
+		{
+			// TSMainType - 2014/1/17 - start
+			sm.MsgType	= tsExecInfoList[currentExecNum].excuteTsStatus.MsgType;
+			sm.StatusNum	= tsExecInfoList[currentExecNum].excuteTsStatus.StatusNum;
+			sm.pMsgStr	= tsExecInfoList[currentExecNum].excuteTsStatus.pMsgStr;
+			sm.pMsgStr2	= tsExecInfoList[currentExecNum].excuteTsStatus.pMsgStr2;
+			sm.pFileName	= tsExecInfoList[currentExecNum].excuteTsStatus.pFileName;
+			sm.Perc = tsExecInfoList[currentExecNum].excuteTsStatus.Perc;
+		}
+		
+		public void CompErrDelegate(MuxCommon.StatusInfo errorInfo)
+		{
+			int i;
+			System.Exception e = null;
+			System.Runtime.Remoting.RemotingException re = null;
+			
+			try
+			{
+				System.Threading.Monitor.Enter(this);
+				
+				if (this.TSCompSts != CompStatus.COMP_STS_ERROR)
+				{
+					if (errorInfo.StatusNum != MuxStatusCode.ERR_DISK_OVERFLOW)
+					{
+						for (i= 0; tsExecInfoList.Length > i; i++)
+						{
+							if (tsExecInfoList[i].excuteTsComp != null)
+							{
+								try
+								{
+									tsExecInfoList[i].excuteTsComp.Cancel();
+								}
+								catch (System.Runtime.Remoting.RemotingException le)
+								{
+									re = le;
+								}
+							}
+						}
+					}
+					
+					this.errorStatus = errorInfo;
+					this.TSCompSts = CompStatus.COMP_STS_ERROR;
+				}
+			}
+			catch (System.Exception le)
+			{
+				e = le;
+				
+				if (e.GetType().ReferenceEquals(typeof(MuxBase.MuxApplicationException)))
+				{
+					throw (e);
+				}
+				else
+				{
+					this.ThrowMuxErr(MuxStatusCode.M1F_C_MAIN, e.Message);
+				}
+			}
+			finally
+			{
+				System.Threading.Monitor.Exit(this);
+			}
+		}
+
+		public int CompWngDelegate(MuxCommon.StatusInfo errorInfo)
+		{
+			int r = (int)tsCompWarningDelegate(errorInfo);
+			return r;
+		}
+
+		bool GetProgress()
+		{
+			bool retValue;
+			TSExecuteInfo tsExecInfo = null;
+			tsExecInfo = tsExecInfoList[currentExecNum];
+			
+			MuxCommon.StatusInfo si = new MuxCommon.StatusInfo();
+			MuxBase.ProgressRetCode progress = tsExecInfo.excuteTsComp.GetProgress(out si);
+			
+			if (progress == MuxBase.ProgressRetCode.PROGRESS_ERROR)
+			{
+				TSCompSts = CompStatus.COMP_STS_ERROR;
+			}
+			
+			//Set Status
+			this.SetStatus(si);
+			
+			if (MuxBase.ProgressRetCode.PROGRESS_COMPLETE == progress)
+			{
+				retValue = true;
+			}
+			else
+			{
+				Module1.Sleep(500);
+				retValue = false;
+			}
+			
+			return retValue;
+		}
+
+		bool SetDriveType()
+		{
+			TS_Wapper.ITSComp tsWrap = null;
+			bool retValue;
+			tsWrap = tsExecInfoList[currentExecNum].excuteTsComp;
+			
+			currentFile = "";
+			
+			if (!tsWrap.SetDriveType(paramReader.GetDriveTypeA()))
+			{
+				retValue = false;
+			}
+			else
+			{
+				retValue = true;
+			}
+			return retValue;
+		}
+
+		void SetStatus(MuxCommon.StatusInfo si)
+		{
+			tsExecInfoList[currentExecNum].excuteTsStatus.StatusNum = si.StatusNum;
+			tsExecInfoList[currentExecNum].excuteTsStatus.pMsgStr = si.ResultTemplate1;
+			tsExecInfoList[currentExecNum].excuteTsStatus.pMsgStr2 = si.ResultTemplate2;
+			tsExecInfoList[currentExecNum].excuteTsStatus.pFileName = si.FileName;
+			tsExecInfoList[currentExecNum].excuteTsStatus.Perc = si.Percentage;
+		}
+
+		bool IsAllTerminateion()
+		{
+			for (int i = 0; tsExecInfoList.Length > i; i++)
+			{
+				if (tsExecInfoList[i].excuteTsCurrentStage != TsStage.TSS_TERMINATION)
+				{
+					return false;
+				}
+			}
+			return true;
+		}
+
+		bool CCtrl_SetM2TS(TSExecuteInfo TSExecInfo)
+		{
+			int i, j;
+			bool rc = true;
+			bool retVal = false;
+			String AttachClip = null;
+			MuxBase.DbInformation_SeenFromClip clip = null;
+
+			String clipFilename, equalCheckClipFilename;
+
+			for (i = 0; i < m2tsCreateGroupList.Count; i++)
+			{
+				MuxParamReader.CreateGroup curretnGp = m2tsCreateGroupList[i] as MuxParamReader.CreateGroup;
+				AttachClip = curretnGp.pClipFileName[0] as string;
+				clip = paramReader.StrToSeenFromClip(AttachClip);
+
+				rc = true;
+				if (MuxBase.MVC_Type.IR06_TYPE_MASTER_VALUE == clip.MyClipType && MuxAppType.MxAppTyp_3Dsv == clip.application_type)
+				{
+
+					for (j = 0; j < clip.PairClip.Count; j++)
+					{
+						MuxBase.DbInformation_SeenFromClip pair = clip.PairClip[j] as MuxBase.DbInformation_SeenFromClip;
+						clipFilename = pair.ClipFileName;
+
+						for (int h = 0; h < tsExecInfoList.Length; h++)
+						{
+							equalCheckClipFilename = tsExecInfoList[h].excuteTsClipFilename;
+							if (System.String.Equals(clipFilename, equalCheckClipFilename) && TsStage.TSS_TERMINATION != tsExecInfoList[h].excuteTsCurrentStage)
+							{
+								rc = false;
+							}
+							else continue;
+						}
+
+						if (rc == true)
+						{
+							for (int k = 0; k < m2tsCreateGroupList.Count; k++)
+							{
+								MuxParamReader.CreateGroup next = m2tsCreateGroupList[k] as MuxParamReader.CreateGroup;
+								String nextFileName = (next.pClipFileName[0] as String);
+								equalCheckClipFilename = nextFileName;
+								if (System.String.Equals(clipFilename, equalCheckClipFilename))
+								{
+									rc = false;
+								}
+								else continue;
+							}
+						}
+
+						if (!rc)
+						{
+							break;
+						}
+					}
+				}
+				if (rc == true)
+				{
+					currentGroup = curretnGp;
+					currentTSFile = AttachClip;
+
+					currentESCnt = 0;
+					currentSeqCnt = 0;
+
+					paramReader.GetCount_Sequence(currentTSFile, ref tsSequenceCount);
+					paramReader.GetCount_ES(currentTSFile, (int)currentSeqCnt, ref seqIfoEsCount);
+
+					TSExecInfo.excuteTsClipFilename = currentTSFile;
+					
+					m2tsCreateGroupList.RemoveAt(i);
+					currentGroup.pClipFileName.RemoveAt(0);
+					retVal = true;
+					break;
+				}
+			}
+			return retVal;
+		}
+
+		CompStatus TSCompSts
+		{
+			get
+			{
+				System.Threading.Monitor.Enter(tsExecInfoList);
+				try
+				{
+					return this.tsCompSts;
+				}
+				finally
+				{
+					System.Threading.Monitor.Exit(tsExecInfoList);
+				}
+			}
+			set
+			{
+				System.Threading.Monitor.Enter(tsExecInfoList);
+				try
+				{
+					this.tsCompSts = value;
+				}
+				finally
+				{
+					System.Threading.Monitor.Exit(tsExecInfoList);
+				}
+			}
+		}
+		// TSMainType - 2014/1/17 - end
+	}
+
+		
+	//CCtrl_RTSComp.cs
+	internal class CCtrl_RTSComp: MarshalByRefObject, TS_Wapper.ITSComp
+	{
+		public RemoteTS.RemoteTSWapper rtsComp;
+		public System.Runtime.Remoting.Lifetime.ILease rtsLease;
+		public System.Runtime.Remoting.Lifetime.ISponsor rtsSponsor;
+		
+		private MuxBase.ErrorDelegate rtsCompErrorDelegate;
+		private MuxBase.WarningDelegate rtsCompWarningDelegate;
+		
+		private string serverName;
+		private int portNum;
+		private string clientName;
+		
+		
+		public CCtrl_RTSComp(MuxBase.ErrorDelegate ed, MuxBase.WarningDelegate wd, string sName, int port, string cName)
+		{
+			rtsCompErrorDelegate = (MuxBase.ErrorDelegate)System.Delegate.Combine(rtsCompErrorDelegate, ed);
+			rtsCompWarningDelegate = (MuxBase.WarningDelegate)System.Delegate.Combine(rtsCompWarningDelegate, wd);
+			
+			serverName = sName;
+			portNum = port;
+			clientName = cName;
+		}
+		
+		public void rtsErrDelegate(MuxCommon.StatusInfo si)
+		{
+			rtsCompErrorDelegate(si);
+		}
+
+		public int rtsWngDelegate(MuxCommon.StatusInfo si)
+		{
+			int r = (int)rtsCompWarningDelegate(si);
+			return r;
+		}
+
+		public bool canConectionClose()
+		{
+			bool rc = false;
+			return rc;
+		}
+
+		public virtual bool Resume()
+		{
+			bool rc = rtsComp.Resume();
+			return rc;
+		}
+
+		public virtual bool Pause()
+		{
+			bool rc = rtsComp.Pause();
+			return rc;
+		}
+
+		public virtual bool Cancel()
+		{
+			bool rc = rtsComp.Cancel();
+			return rc;
+		}
+
+		public virtual bool Termination(int millisecondsTimeout)
+		{
+			
+			try
+			{
+				return rtsComp.Termination(millisecondsTimeout);
+			}
+			catch (System.Exception)
+			{
+				return false;
+			}
+		}
+
+		public virtual bool AddEs (AddEsPram addes_struct)
+		{
+			try
+			{
+				return rtsComp.AddEs(addes_struct);
+			}
+			catch (System.Exception)
+			{
+				return false;
+			}
+		}
+
+		// 2009-11-24 BDROToolST0002LK Add Start The Copy Permission Indicator Setting Process function
+		public virtual bool SetCopyPermissionIndicator (byte permission)
+		{
+			// TSMainType - 2014/1/17 - start
+			bool rc = rtsComp.SetCopyPermissionIndicator(permission);
+			return rc;
+			// TSMainType - 2014/1/17 - end
+		}
+		// 2009-11-24 BDROToolST0002LK Add End
+
+		public virtual bool M2TS(ref M2TSPram m2tsPram)
+		{
+			// TSMainType - 2014/1/17 - start
+			bool rc = rtsComp.M2TS(ref m2tsPram);
+			return rc;
+			// TSMainType - 2014/1/17 - end
+		}
+
+		public virtual bool AddStcSequence()
+		{
+			// TSMainType - 2014/1/17 - start
+			bool rc = rtsComp.AddStcSequence();
+			return rc;
+			// TSMainType - 2014/1/17 - end
+		}
+
+		public virtual bool SetApplicationType(MuxBase.MuxAppType applicationType)
+		{
+			// TSMainType - 2014/1/17 - start
+			bool rc = rtsComp.SetApplicationType(applicationType);
+			return rc;
+			// TSMainType - 2014/1/17 - end
+		}
+		
+		// TSMainType - 2014/1/17 - start
+		public virtual bool AttachM2ts(ref AttachM2TSParam attachM2TSParam)
+		{
+			bool rc = rtsComp.AttachM2ts(ref attachM2TSParam);
+			return rc;
+		}
+		
+		public virtual bool ConnectM2ts(string TSFileName)
+		{
+			bool rc = rtsComp.ConnectM2ts(TSFileName);
+			return rc;
+		}
+		
+		public virtual bool SetDriveType(MuxDriveType driveType)
+		{
+			bool rc = rtsComp.SetDriveType(driveType);
+			return rc;
+		}
+
+		public virtual bool SetBufferSize(uint outPutRwBufferSize, uint intermediatefileRwBufferSize)
+		{
+			bool rc = rtsComp.SetBufferSize(outPutRwBufferSize, intermediatefileRwBufferSize);
+			return rc;
+		}
+		// TSMainType - 2014/1/17 - end
+
+		public virtual bool SetAngleMode(TS_Wapper.TSWRAP_AngleMode angleMode)
+		{
+			bool rc = rtsComp.SetAngleMode(angleMode);
+			return rc;
+		}
+
+		public virtual bool SetConnectionMode(MuxBase.MuxConnectionMode connectionMode)
+		{
+			bool rc = rtsComp.SetConnectionMode(connectionMode);
+			return rc;
+		}
+
+		public virtual bool Create()
+		{
+			bool rc = rtsComp.Create();
+			return rc;
+		}
+
+		public virtual bool SetCaptionServiceDescriptor(ref TS_Wapper.SetCaptionParam setCaptionParam)
+		{
+			bool rc = rtsComp.SetCaptionServiceDescriptor(ref setCaptionParam);
+			return rc;
+		}
+
+		public virtual string GetTSCoreVersionNumber()
+		{
+			string re = rtsComp.GetTSCoreVersionNumber();
+			return re;
+		}
+
+		public virtual string GetMinorVersion()
+		{
+			string re = rtsComp.GetMinorVersion();
+			return re;
+		}
+
+		public virtual bool Clean()
+		{
+			bool rc = rtsComp.Clean();
+			return rc;
+		}
+
+		// TSMainType - 2014/1/17 - start
+		public virtual void SetBDSystemUseDescriptor(MuxBase.BDSystemUseDescriptor SystemUseDescriptor)
+		{
+			rtsComp.SetBDSystemUseDescriptor(SystemUseDescriptor);
+		}
+	
+		public virtual void SetHdmvCopyControlDescriptor(MuxBase.HdmvCopyControlDescriptor tsDescriptor)
+		{
+			rtsComp.SetHdmvCopyControlDescriptor(tsDescriptor);
+		}
+
+		public virtual void SetMuxOption(MuxBase.MuxOptionFlags optionFlags)
+		{
+			rtsComp.SetMuxOption(optionFlags);
+		}
+		// TSMainType - 2014/1/17 - end
+
+	}
+	
+	//CRtsSponsor.cs
+	internal class CRtsSponsor: MarshalByRefObject, System.Runtime.Remoting.Lifetime.ISponsor
+	{
+		private CCtrl_RTSComp rtscomp;
+		public CRtsSponsor(CCtrl_RTSComp rts)
+		{
+			this.rtscomp = rts;
+		}
+
+		public virtual TimeSpan Renewal(System.Runtime.Remoting.Lifetime.ILease lease)
+		{
+			System.TimeSpan ts;
+			if (rtscomp.canConectionClose())
+			{
+				ts = System.TimeSpan.Zero; // 強制終了
+			}
+			else
+			{
+				ts = System.TimeSpan.FromSeconds(20.0); // 20秒延長
+			}
+			return ts;
+		}
+	}
+}

@@ -1,0 +1,93 @@
+using System ;
+using System.Runtime.InteropServices;
+
+using MuxBase;
+using MuxCommon;
+using MuxParamReader;
+
+using DBComp;
+
+namespace MuxCtrl
+{
+	internal sealed class CCtrl_DBComp : CCtrl_CompBase {
+		
+		private enum DbStage {
+			DBS_ERROR =           7,
+			DBS_TERMINATION =     6, // DB ¿¯·¿¯·¿I¿¯·¿¯·¿¯·¿¯·¿¯·
+			DBS_CLEAN =           5, // DB ¿¯·¿¯·¿_¿¯·¿[¿¯·¿¯·¿¯·¿¯·¿_
+			DBS_GET_PROGRESS =    4, // ¿¯·¿¯·¿_¿¯·¿C¿¯·¿A¿¯·¿¯·¿X¿¯·¿¯·¿¯·¿¯·
+			DBS_SET_ANALYZE_PARAM = 3, // Analyze ¿¯·¿¯·¿p¿¯·¿¯·¿¯·¿[¿¯·¿^¿¯·¿¯·¿¯·¿Z¿¯·¿b¿¯·¿g
+			DBS_SET_PARAM =       2, // ¿¯·¿¯·¿¯·¿p¿¯·¿¯·¿¯·¿[¿¯·¿^¿¯·¿¯·¿¯·¿Z¿¯·¿b¿¯·¿g
+			DBS_INITIALIZE =      1, // ¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿C¿¯·¿j¿¯·¿b¿¯·¿g
+			DBS_IDLE =            0
+		};
+		
+		
+		private DbStage m_currentStage;
+		
+		// DB ¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿K¿¯·¿¯·¿¯·¿_
+		private CDBComp		m_DbComp = null;
+		
+		// DB ¿¯·¿¯·¿¯·¿N¿¯·¿¯·¿¯·¿¯·¿p¿¯·¿p¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿[¿¯·¿^
+		private DBParameter			db_params;
+		private int 				db_params_index;
+		private DBFileIndex	nextExecDB;
+
+		
+
+		// ¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿R¿¯·¿¯·¿¯·¿¯·¿X¿¯·¿g¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿_
+		internal CCtrl_DBComp(DBParameter dbParam, WarningDelegate pWD) : base(pWD) {
+			m_DbComp = new CDBComp(
+				new ErrorDelegate(this.CompBaseErrDelegate), 
+				new WarningDelegate(this.CompBaseWngDelegate));
+			
+			db_params_index = 0;
+			db_params = dbParam;
+			
+			m_currentStage = DbStage.DBS_INITIALIZE;
+			m_IComponent = m_DbComp;
+
+			SetStatus("", "", -1);
+			return; 
+		}
+
+		// ¿¯·¿AUI ¿¯·¿¯·¿Z¿¯·¿b¿¯·¿g¿¯·¿¯·ML¿¯·¿¯·¿¯·¿X¿¯·¿X¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·
+		[return : MarshalAs(UnmanagedType.U1)]
+		private bool SetAuiPath()
+		{
+			if (!m_DbComp.SetAuiPath(db_params.auiPath)) {
+				return false;
+			}
+			
+			return true;
+		}
+		// ¿¯·¿DBComp ¿¯·¿I¿¯·¿¯·¿¯·¿¯·¿¯·¿j¿¯·¿¯·¿¯·¿¯·¿¯·
+		[return : MarshalAs(UnmanagedType.U1)]
+		private bool Clean() {
+			m_currentFile = "";
+			if(! m_DbComp.Clean()) {
+				return false;
+			}
+			SetStatus("", "", 0);
+			return true;
+		}
+		// ¿¯·¿¯·¿}¿¯·¿¯·¿f¿¯·¿f¿[¿¯·¿y¿¯·¿_¿[¿¯·¿é¯·¿¯·¿Z¿¯·¿b¿¯·¿g¿¯·¿¯·¿¯·¿X¿¯·¿A¿¯·¿b¿¯·¿v¿¯·¿¯·¿¯·¿R¿¯·¿[¿¯·¿¯·¿¯·¿K
+		protected sealed override void SetStatus(
+			String msgStr, 
+			String fileName, 
+			float	perc
+			)
+		{
+			StatusInfo	ResultStatus ;
+			
+			ResultStatus = new StatusInfo();	
+			ResultStatus = GetDetailMsg(MuxStatusCode.MUXSTCD_DBC_START, msgStr, perc, fileName);
+			m_statusMsg.StatusNum      = ResultStatus.StatusNum;
+			m_statusMsg.pMsgStr       = ResultStatus.ResultTemplate1;
+			m_statusMsg.pMsgStr2      = ResultStatus.ResultTemplate2;
+			m_statusMsg.pFileName     = ResultStatus.FileName;
+			m_statusMsg.Perc          = ResultStatus.Percentage;
+			return;
+		}
+	}
+}

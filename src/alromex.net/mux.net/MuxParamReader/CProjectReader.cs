@@ -1,0 +1,345 @@
+using System;
+using System.Collections;
+
+using System.Xml;
+using System.Xml.Schema;
+
+using MuxBase;
+using MuxCommon;
+
+namespace MuxParamReader
+{
+	/// <summary>
+	/// XML ¿¿ì¿¯·¿¯·¿¯·¿I¿¯·
+	/// </summary>
+	internal partial class CProjectReader : MuxWNotice {
+		
+		/// <summary>
+		/// ¿¯·¿¯·¿K¿¯·¿v¿_¿e¿X¿_
+		/// </summary>
+		private ProjectDefinitionData prjData;
+		
+		/// <summary>
+		/// ¿¯·¿K¿¯·¿v¿_¿e¿X¿_
+		/// </summary>
+		public ProjectDefinitionData Data{
+			get{return prjData;}
+		}
+		public CProjectReader(WarningDelegate pWD)
+			: base(pWD)
+		{
+			return;
+		}
+		
+		/// <summary>
+		/// XML¿¯·¿¯·¿¯·¿¯·¿[¿_¿_¿¯·¿¯·¿X¿¯·¿X¿_¿_¿}¿¯·¿¯·¿_
+		/// </summary>
+		private void ValidationCallBack(
+			object sender,
+			System.Xml.Schema.ValidationEventArgs args)
+		{
+			ThrowMuxErr(MuxStatusCode.MUXERR_PARAM_READER_VALIDATION_ERROR,
+				args.Message );
+		}
+
+		/// <summary>
+		/// INFORMATION BLOCK¿¯·¿¯·¿X¿_¿¯·¿Z¿_¿¯·¿¯·¿¯·¿¯·¿_
+		/// </summary>
+		/// <param name="pNode">INFORMATION BLOCK¿¯·¿_¿¯·¿¯·¿¯·¿¯·¿_¿[¿¯·¿h¿¯·¿¯·¿_</param>
+		/// <returns>INFORMATION BLOCK¿¯·¿_¿¯·¿¯·¿¯·¿¯·¿_¿[¿¯·¿h¿¯·¿¯·¿_¿¯·¿¯·¿X¿_¿_¿¯·¿Z¿_¿¯·¿_¿_¿¯·¿_¿¯·¿¯·¿¯·¿¯·</returns>
+		private Information_Block getBlockInformation(XmlNode pNode)
+		{
+			XmlNodeList     nodeList=null;
+			Information_Block  is_tmp=null;
+
+			String          NodeName;
+			int				iCount;
+			
+			nodeList = pNode.ChildNodes;
+			is_tmp = new Information_Block();
+			is_tmp.driveType = MuxDriveType.MUXDVT_BD_ROM;
+			for( iCount = 0; iCount < nodeList.Count; iCount++) {
+				if( nodeList[iCount].NodeType !=  XmlNodeType.Element ) {
+					continue;
+				}
+				
+				NodeName = nodeList[iCount].LocalName;
+				if( String.Equals( NodeName, "ProjectName" )) {
+					is_tmp.projectName = nodeList[iCount].InnerText;
+				}else if(String.Equals( NodeName, "Author" )) {
+					is_tmp.author = nodeList[iCount].InnerText;
+				}else if(String.Equals( NodeName, "Manufacturer" )) {
+					is_tmp.manufacturer = nodeList[iCount].InnerText;
+				}else if(String.Equals( NodeName, "DriveType" )) {
+					is_tmp.driveType = ConvStringToMuxDriveType( nodeList[iCount].InnerText);
+				}
+			}
+			return is_tmp;
+		}
+		/// <summary>
+		/// XML_List¿¯·¿¯·¿X¿_¿¯·¿Z¿_¿¯·¿¯·¿¯·¿¯·¿_
+		/// </summary>
+		/// <param name="pNode">XML_List¿¯·¿_¿¯·¿¯·¿¯·¿¯·¿_¿[¿¯·¿h¿¯·¿¯·¿_</param>
+		/// <returns>XML_List¿¯·¿_¿¯·¿¯·¿¯·¿¯·¿_¿[¿¯·¿h¿¯·¿¯·¿_¿¯·¿¯·¿X¿_¿_¿¯·¿Z¿_¿¯·¿_¿_¿¯·¿_¿¯·¿¯·¿¯·¿¯·</returns>
+		private Xml_List getBlockXml_List(XmlNode pNode)
+		{
+			XmlNodeList     nodeList = null;
+			Xml_List         x_tmp = null;
+			String          NodeName = null;
+			int				iCount;
+			
+			x_tmp = new Xml_List();
+			nodeList = pNode.ChildNodes;
+			for(iCount = 0; iCount < nodeList.Count; iCount++) {
+				if( nodeList[iCount].NodeType !=  XmlNodeType.Element ) {
+					continue;
+				}
+				
+				NodeName = nodeList[iCount].LocalName;
+				if( String.Equals( NodeName, "IndexTableFile" )) {
+					x_tmp.IndexTableFile = nodeList[iCount].InnerText;
+				}else if(String.Equals( NodeName, "MovieObjectFile" )) {
+					x_tmp.MovieObjectFile = nodeList[iCount].InnerText;
+				}else if(String.Equals( NodeName, "MoviePlayListFile" )) {
+					x_tmp.MoviePlayListFile = nodeList[iCount].InnerText;
+				}else if(String.Equals( NodeName, "CLIPDescriptorFile" )) {
+					x_tmp.CLIPDescriptorFile = nodeList[iCount].InnerText;
+				}else if(String.Equals( NodeName, "FSDescriptorFile" )) {
+					x_tmp.FSDescriptorFile = nodeList[iCount].InnerText;
+				}
+			}
+			return x_tmp;
+		}
+		/// <summary>
+		/// TRANSACTION BLOCK¿¯·¿¯·¿X¿_¿¯·¿Z¿_¿¯·¿¯·¿¯·¿¯·¿_
+		/// </summary>
+		/// <param name="pNode">TRANSACTION BLOCK¿¯·¿_¿¯·¿¯·¿¯·¿¯·¿_¿[¿¯·¿h¿¯·¿¯·¿_</param>
+		/// <returns>TRANSACTION BLOCK¿¯·¿_¿¯·¿¯·¿¯·¿¯·¿_¿[¿¯·¿h¿¯·¿¯·¿_¿¯·¿¯·¿X¿_¿_¿¯·¿Z¿_¿¯·¿_¿_¿¯·¿_¿¯·¿¯·¿¯·¿¯·</returns>
+		private Transaction getBlockTransaction(XmlNode pNode)
+		{
+			XmlNodeList     nodeList = null;
+			Transaction      t_tmp = null;
+			String          NodeName = null;
+			int				iCount;
+			
+			t_tmp = new Transaction();
+			nodeList = pNode.ChildNodes;
+			for(iCount = 0; iCount < nodeList.Count; iCount++) {
+				if( nodeList[iCount].NodeType !=  XmlNodeType.Element ) {
+					continue;
+				}
+				
+				NodeName = nodeList[iCount].LocalName;
+				if( String.Equals( NodeName, "TS_process" )) {
+					t_tmp.tsProcess = getBlockTS_process( nodeList[iCount] );
+				}else if(String.Equals( NodeName, "DB_Allocate_process" )) {
+					t_tmp.db_Allocate_Process = getBlockDB_Allocate_process( nodeList[iCount] );
+				}else if(String.Equals( NodeName, "FS_process" )) {
+					t_tmp.fsProcess = XmlConvert.ToBoolean( nodeList[iCount].InnerText );
+				}
+			}
+			
+			return t_tmp;
+		}
+		/// <summary>
+		/// DB_Allocate_process¿¯·¿¯·¿X¿_¿¯·¿Z¿_¿¯·¿¯·¿¯·¿¯·¿_
+		/// </summary>
+		/// <param name="pNode">DB_Allocate_process¿¯·¿_¿¯·¿¯·¿¯·¿¯·¿_¿[¿¯·¿h¿¯·¿¯·¿_</param>
+		/// <returns>DB_Allocate_process¿¯·¿_¿¯·¿¯·¿¯·¿¯·¿_¿[¿¯·¿h¿¯·¿¯·¿_¿¯·¿¯·¿X¿_¿_¿¯·¿Z¿_¿¯·¿_¿_¿¯·¿_¿¯·¿¯·¿¯·¿¯·</returns>
+		private DB_Allocate_Process getBlockDB_Allocate_process(XmlNode pNode)
+		{
+			DB_Allocate_Process dap_tmp = null;
+			XmlNodeList nodeList = null;
+			XmlNodeList nodeList2 = null;
+			String NodeName = null;
+			String NodeName2 = null;
+			bool execFlag=false;
+			int iCount;
+			int iCount2;
+
+			nodeList = pNode.ChildNodes;
+			dap_tmp = new DB_Allocate_Process();
+			dap_tmp.Execute_Allocate = true;
+			execFlag = false;
+
+			for(iCount = 0; iCount < nodeList.Count; iCount++) {
+				if( nodeList[iCount].NodeType !=  XmlNodeType.Element ) {
+					continue;
+				}
+				
+				NodeName = nodeList[iCount].LocalName;
+				NodeName2 = nodeList[iCount].InnerText;
+				if( String.Equals( NodeName, "Execute_process" )) {
+					dap_tmp.Execute_process = XmlConvert.ToBoolean( NodeName2 );
+				}else if(String.Equals( NodeName, "Execute_Allocate" )) {
+					dap_tmp.Execute_Allocate = XmlConvert.ToBoolean( NodeName2 );
+					execFlag = true;
+				}else if(String.Equals( NodeName, "DB_dirs" )) {
+					nodeList2 = nodeList[iCount].ChildNodes;
+					for( iCount2 = 0; iCount2 < nodeList2.Count; iCount2++) {
+						if( nodeList2[iCount2].NodeType !=  XmlNodeType.Element ) {
+							continue;
+						}
+				
+						NodeName = nodeList2[iCount2].LocalName;
+						if( String.Equals( NodeName, "DB_Intermediatefile_dir" )) {
+							dap_tmp.DB_Intermediatefile_dir = nodeList2[iCount2].InnerText;
+						}else if(String.Equals( NodeName, "DB_output_dir" )) {
+							dap_tmp.DB_output_dir = nodeList2[iCount2].InnerText;
+						}
+					}
+				}
+			}
+			if( ! execFlag ){
+				dap_tmp.Execute_Allocate = dap_tmp.Execute_process;
+			}
+
+			return dap_tmp;
+		}
+		/// <summary>
+		/// MoviePlayList_id ¿¯·¿¯·¿X¿_¿¯·¿Z¿_¿¯·¿¯·¿¯·¿¯·¿_
+		/// </summary>
+		/// <param name="pNode">MoviePlayList_id¿¯·¿_¿¯·¿¯·¿¯·¿¯·¿_¿[¿¯·¿h¿¯·¿¯·¿_</param>
+		/// <returns>MoviePlayList_id¿¯·¿_¿¯·¿¯·¿¯·¿¯·¿_¿[¿¯·¿h¿¯·¿¯·¿_¿¯·¿¯·¿X¿_¿_¿¯·¿Z¿_¿¯·¿_¿_¿¯·¿_¿¯·¿¯·¿¯·¿¯·</returns>
+		private int[] getBlockMoviePlayList_id(XmlNode pNode)
+		{
+			XmlNodeList     nodeList = null;
+			ArrayList		MplsList = null;
+			int				iCount;
+
+			nodeList = pNode.ChildNodes;
+			MplsList = new ArrayList();
+
+			for( iCount = 0; iCount < nodeList.Count; iCount++) {
+				if( nodeList[iCount].NodeType !=  XmlNodeType.Element ) {
+					continue;
+				}
+				MplsList.Add( XmlConvert.ToInt32(nodeList[iCount].InnerText) );
+			}
+			return	(int [])MplsList.ToArray(typeof(int));
+		}
+		/// <summary>
+		/// CLPIList_id¿¯·¿¯·¿X¿_¿¯·¿Z¿_¿¯·¿¯·¿¯·¿¯·¿_
+		/// </summary>
+		/// <param name="pNode">CLPIList_id¿¯·¿_¿¯·¿¯·¿¯·¿¯·¿_¿[¿¯·¿h¿¯·¿¯·¿_</param>
+		/// <returns>CLPIList_id¿¯·¿_¿¯·¿¯·¿¯·¿¯·¿_¿[¿¯·¿h¿¯·¿¯·¿_¿¯·¿¯·¿X¿_¿_¿¯·¿Z¿_¿¯·¿_¿_¿¯·¿_¿¯·¿¯·¿¯·¿¯·</returns>
+		private int[] getBlockCLPIList_id(XmlNode pNode)
+		{
+			XmlNodeList     nodeList = null;
+			ArrayList		MplsList = null;
+			int				iCount;
+
+			nodeList = pNode.ChildNodes;
+			MplsList = new ArrayList();
+
+			for( iCount = 0; iCount < nodeList.Count; iCount++) {
+				if( nodeList[iCount].NodeType !=  XmlNodeType.Element ) {
+					continue;
+				}
+				MplsList.Add( XmlConvert.ToInt32(nodeList[iCount].InnerText) );
+			}
+			return	(int [])MplsList.ToArray(typeof(int));
+		}
+		/// <summary>
+		/// TS_process¿¯·¿¯·¿X¿_¿¯·¿Z¿_¿¯·¿¯·¿¯·¿¯·¿_
+		/// </summary>
+		/// <param name="pNode">TS_process¿¯·¿_¿¯·¿¯·¿¯·¿¯·¿_¿[¿¯·¿h¿¯·¿¯·¿_</param>
+		/// <returns>TS_process¿¯·¿_¿¯·¿¯·¿¯·¿¯·¿_¿[¿¯·¿h¿¯·¿¯·¿_¿¯·¿¯·¿X¿_¿_¿¯·¿Z¿_¿¯·¿_¿_¿¯·¿_¿¯·¿¯·¿¯·¿¯·</returns>
+		private TS_process getBlockTS_process(XmlNode pNode)
+		{
+			TS_process      ts_tmp = null;
+			XmlNodeList     nodeList = null;
+			XmlNodeList     nodeList2 = null;
+			String          NodeName = null;
+			String          NodeName2 = null;
+			int iCount, iCount2;
+			XmlAttribute	xAttribute = null;
+			XmlAttributeCollection collection = null;
+			String			Attname = null;
+
+			nodeList = pNode.ChildNodes;
+			ts_tmp = new TS_process();
+
+			for(iCount = 0; iCount < nodeList.Count; iCount++) {
+				if( nodeList[iCount].NodeType !=  XmlNodeType.Element ) {
+					continue;
+				}
+				
+				NodeName = nodeList[iCount].LocalName;
+				if( String.Equals( NodeName, "M2TS_List" )) {
+					ts_tmp.m2tsList = new M2TSList();
+					collection = nodeList[iCount].Attributes;
+					// ¿¯·¿y¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿n¿¯·¿Z¿_¿¯·¿[¿¯·¿h¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·
+					for(iCount2 = 0; iCount2 < collection.Count; iCount2++) {
+						xAttribute = collection[ iCount2 ];
+						Attname = xAttribute.LocalName;
+						if( String.Equals( Attname, "All_M2TS" ) ) {
+							ts_tmp.m2tsList.bAllM2TS = 
+							    XmlConvert.ToBoolean( xAttribute.InnerText );
+						}
+					}
+
+					if(!ts_tmp.m2tsList.bAllM2TS){
+						ts_tmp.m2tsList.CLIP_id = getBlockCLIP_id( nodeList[iCount] );
+					}else{
+						ts_tmp.m2tsList.CLIP_id = null;
+					}
+
+				}else if(String.Equals( NodeName, "TP_extra_header" )) {
+				}else if(String.Equals( NodeName, "Log_file_flags" )) {
+					nodeList2 = nodeList[iCount].ChildNodes;
+					for( iCount2 = 0; iCount2 < nodeList2.Count; iCount2++) {
+						if( nodeList2[iCount2].NodeType !=  XmlNodeType.Element ) {
+							continue;
+						}
+				
+						NodeName = nodeList2[iCount2].LocalName;
+
+						
+						if( String.Equals( NodeName, "Buffer" )) {
+							if(XmlConvert.ToBoolean( nodeList2[iCount2].InnerText )){
+								ts_tmp.tsLogFlag += 2;   
+							}
+						}else if(String.Equals( NodeName, "Packet" )) {
+							if(XmlConvert.ToBoolean( nodeList2[iCount2].InnerText )){
+								ts_tmp.tsLogFlag += 8;
+							}
+						}else if(String.Equals( NodeName, "General" )) {
+							if(XmlConvert.ToBoolean( nodeList2[iCount2].InnerText )){
+								ts_tmp.tsLogFlag += 4;
+							}
+						}else if(String.Equals( NodeName, "Aui" )) {
+							if(XmlConvert.ToBoolean( nodeList2[iCount2].InnerText )){
+								ts_tmp.tsLogFlag += 1;
+							}
+						}
+					}
+				}
+			}
+			return ts_tmp;
+		}
+		/// <summary>
+		/// CLIP_id ¿¯·¿¯·¿X¿_¿¯·¿Z¿_¿¯·¿¯·¿¯·¿¯·¿_
+		/// </summary>
+		/// <param name="pNode">CLIP_id¿¯·¿_¿¯·¿¯·¿¯·¿¯·¿_¿[¿¯·¿h¿¯·¿¯·¿_</param>
+		/// <returns>CLIP_id¿¯·¿_¿¯·¿¯·¿¯·¿¯·¿_¿[¿¯·¿h¿¯·¿¯·¿_¿¯·¿¯·¿X¿_¿_¿¯·¿Z¿_¿¯·¿_¿_¿¯·¿_¿¯·¿¯·¿¯·¿¯·</returns>
+		private String[] getBlockCLIP_id(XmlNode pNode)
+		{
+			XmlNodeList     nodeList = null;
+			ArrayList		MplsList = null;
+			int				iCount;
+
+			nodeList = pNode.ChildNodes;
+			MplsList = new ArrayList();
+
+			for( iCount = 0; iCount < nodeList.Count; iCount++) {
+				if( nodeList[iCount].NodeType !=  XmlNodeType.Element ) {
+					continue;
+				}
+				MplsList.Add( nodeList[iCount].InnerText);
+			}
+
+			return  (String [])MplsList.ToArray(typeof (String));
+		}
+	}
+}
