@@ -135,7 +135,7 @@ namespace MuxCtrl
 			}
 			catch (System.Exception e)
 			{
-				if (e.GetType().ReferenceEquals(typeof(MuxBase.MuxApplicationException)))
+				if (e.GetType() == typeof(MuxBase.MuxApplicationException))
 				{
 					throw (e);
 				}

@@ -85,6 +85,22 @@ namespace MuxCtrl
 		// TSMainType - 2014/1/17 - start
 		string currentFile;
 		
+		internal CCtrl_TSComp(MuxParamReader.CParamReader pParam, MuxBase.WarningDelegate pWD, TSRemoteStruct tsRemoteStruct)
+			: base(pWD)
+		{
+			throw new NotImplementedException();
+		}
+
+		internal bool CCtrl_TSCompInit()
+		{
+			throw new NotImplementedException();
+		}
+
+		public CompStatus CallNextFunc()
+		{
+			throw new NotImplementedException();
+		}
+
 		public sealed override bool Cancel()
 		{
 			try
@@ -113,7 +129,7 @@ namespace MuxCtrl
 			}
 			catch (System.Exception e)
 			{
-				if (e.GetType().ReferenceEquals(typeof(MuxBase.MuxApplicationException)))
+				if (e.GetType() == typeof(MuxBase.MuxApplicationException))
 				{
 					throw (e);
 				}
@@ -153,7 +169,7 @@ namespace MuxCtrl
 			}
 			catch (System.Exception e)
 			{
-				if (e.GetType().ReferenceEquals(typeof(MuxBase.MuxApplicationException)))
+				if (e.GetType() == typeof(MuxBase.MuxApplicationException))
 				{
 					throw (e);
 				}
@@ -193,7 +209,7 @@ namespace MuxCtrl
 			}
 			catch (System.Exception e)
 			{
-				if (e.GetType().ReferenceEquals(typeof(MuxBase.MuxApplicationException)))
+				if (e.GetType() == typeof(MuxBase.MuxApplicationException))
 				{
 					throw (e);
 				}
@@ -227,7 +243,7 @@ namespace MuxCtrl
 			}
 			catch (System.Exception e)
 			{
-				if (e.GetType().ReferenceEquals(typeof(MuxBase.MuxApplicationException)))
+				if (e.GetType() == typeof(MuxBase.MuxApplicationException))
 				{
 					throw (e);
 				}
@@ -290,7 +306,7 @@ namespace MuxCtrl
 			{
 				e = le;
 				
-				if (e.GetType().ReferenceEquals(typeof(MuxBase.MuxApplicationException)))
+				if (e.GetType() == typeof(MuxBase.MuxApplicationException))
 				{
 					throw (e);
 				}
@@ -530,6 +546,11 @@ namespace MuxCtrl
 		{
 			bool rc = false;
 			return rc;
+		}
+
+		public virtual MuxBase.ProgressRetCode GetProgress(out MuxCommon.StatusInfo ExecuteStatusInfo)
+		{
+			return rtsComp.GetProgress(out ExecuteStatusInfo);
 		}
 
 		public virtual bool Resume()

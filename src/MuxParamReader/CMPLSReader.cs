@@ -1615,5 +1615,8 @@ namespace MuxParamReader
 
             return entry;
         }
+    
+        private PlayItemInfo getBlockPlayItem(XmlNode pNode) { throw new NotImplementedException(); }
+        private string[] getBlockMultiClipEntries(XmlNode pNode) { throw new NotImplementedException(); }
     }
 }

@@ -1592,5 +1592,11 @@ namespace MuxParamReader
             }
             return retvalue;
         }
+    
+        private StreamsInPS[] getBlockProgramSequences(XmlNode pNode) { throw new NotImplementedException(); }
+        private StreamCodingInfo getBlockCodingInfo(XmlNodeList pList, StreamCodingType type) { throw new NotImplementedException(); }
+        private TS_Wapper.AddEsPramAC3Audio.Ac3StreamType ConvStringToAc3StreamType(string str) { throw new NotImplementedException(); }
+        private TS_Wapper.AddEsPramAC3Audio.MlpSamplingRate ConvStringToMlpSampleingRate(string str) { throw new NotImplementedException(); }
+        private TS_Wapper.AddEsPramDTSAudio.DtsStreamType ConvStringToDtsStreamType(string str) { throw new NotImplementedException(); }
     }
 }

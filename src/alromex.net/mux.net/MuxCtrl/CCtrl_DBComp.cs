@@ -89,5 +89,15 @@ namespace MuxCtrl
 			m_statusMsg.Perc          = ResultStatus.Percentage;
 			return;
 		}
+
+		public override CompStatus CallNextFunc()
+		{
+			throw new NotImplementedException();
+		}
+
+		protected override bool Complete()
+		{
+			throw new NotImplementedException();
+		}
 	}
 }

@@ -84,5 +84,20 @@ namespace MuxCtrl
 			m_statusMsg.Perc          = ResultStatus.Percentage;
 			return;
 		}
+
+		internal CCtrl_FSComp(FSParameter fsParam, bool dbAllocate, bool fsProcess, WarningDelegate pWD) : base(pWD)
+		{
+			throw new NotImplementedException();
+		}
+
+		public override CompStatus CallNextFunc()
+		{
+			throw new NotImplementedException();
+		}
+
+		protected override bool Complete()
+		{
+			throw new NotImplementedException();
+		}
 	}
 }

@@ -310,5 +310,11 @@ namespace MuxParamReader
 			
 			return true;
 		}
+	
+		public MuxDriveType GetDriveTypeA() { throw new NotImplementedException(); }
+		public void GetCount_Sequence(string clipFileName, ref uint count) { throw new NotImplementedException(); }
+		public void GetCount_ES(string clipFileName, int seqIndex, ref uint count) { throw new NotImplementedException(); }
+		private MuxConnectionMode MergeMuxConnectionMode(MuxConnectionMode modeA, MuxConnectionMode modeB) { throw new NotImplementedException(); }
+		private TS_Wapper.TSWRAP_AngleMode MergeAngleMode(TS_Wapper.TSWRAP_AngleMode modeA, TS_Wapper.TSWRAP_AngleMode modeB) { throw new NotImplementedException(); }
 	}
 }

@@ -341,5 +341,7 @@ namespace MuxParamReader
 
 			return  (String [])MplsList.ToArray(typeof (String));
 		}
+	
+		private MuxDriveType ConvStringToMuxDriveType(String str) { throw new NotImplementedException(); }
 	}
 }

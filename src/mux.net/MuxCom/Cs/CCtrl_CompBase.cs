@@ -4,18 +4,14 @@ using MuxCommon;
 
 namespace MuxCtrl
 {
-    enum CompStatus
-    {
-        COMP_STS_NOT_READY = 0,
-        COMP_STS_READY,
-        COMP_STS_ACTIVE,
-        COMP_STS_ERROR,
-        COMP_STS_CANCEL,
-        COMP_STS_COMPLETE
-    }
-
     abstract class CCtrl_CompBase : MuxWNotice, IMUXCtrl
     {
+        protected CCtrl_CompBase(MuxBase.WarningDelegate pWD) : base(pWD)
+        {
+            m_PTWD = pWD;
+        }
+
+        public abstract CompStatus CallNextFunc();
         abstract protected bool Complete();
         abstract protected void SetStatus(string msgStr, string fileName, float perc);
 
@@ -158,7 +154,7 @@ namespace MuxCtrl
             }
         }
 
-        CompStatus _m_CompSts = CompStatus.COMP_STS_NOT_READY;
+        CompStatus _m_CompSts = CompStatus.COMP_STS_NORMAL;
         protected CompStatus CompSts
         {
             get

@@ -59,6 +59,20 @@ namespace MuxCtrl
 		COMP_STS_COMPLETE	= 2,
 		COMP_STS_CANCEL		= 3,
 	}
+
+	internal enum FuncCode
+	{
+		FUNC_END			= CompStatus.COMP_STS_COMPLETE,
+		FUNC_ERROR			= CompStatus.COMP_STS_ERROR,
+	}
+
+	[Flags]
+	internal enum FlagCode : uint
+	{
+		FLAG_TSCOMP			= 0x0001,
+		FLAG_DBCOMP			= 0x0002,
+		FLAG_FSCOMP			= 0x0004,
+	}
 	#endregion
 
     #region インターフェース

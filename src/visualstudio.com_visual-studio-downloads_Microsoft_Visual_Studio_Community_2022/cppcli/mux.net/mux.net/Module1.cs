@@ -309,3 +309,16 @@ namespace MuxParamReader
     }
 
 }
+
+namespace MuxCtrl
+{
+    /// <summary>共通処理</summary>
+    static class Module1
+    {
+        /// <summary>指定時間待つ</summary>
+        public static void Sleep(int millisecondsTimeout)
+        {
+            System.Threading.Thread.Sleep(millisecondsTimeout);
+        }
+    }
+}
