@@ -25,8 +25,8 @@ namespace MuxBase
 	/// <summary>CLIP の application_type (1..9)</summary>
 	public enum MuxAppType
 	{
-		MUXAPP_MAIN_INTERLEAVE	= 1,	// Main TS (Movie)
-		MxAppTyp_3Dsv			= 8,	// 3D: 対の CLIP の後に作る
+		MxAppTyp_3Dsv			= 8,	// 3D ベースビュー: 対の CLIP の後に作る
+		MUXAPP_MAIN_INTERLEAVE	= 9,	// インターリーブ (connection_condition 6 不可)
 	}
 
 	/// <summary>3D CLIP の種類</summary>
