@@ -61,6 +61,16 @@ namespace MuxBase
 	{
 		Mpeg2Video		= 0x02,
 		Mpeg4AVCVideo	= 0x1B,
+		MVCVideo		= 0x20,	// MVC dependent view
+		LPCMAudio		= 0x80,
+		AC3Audio		= 0x81,
+		DTSAudio		= 0x82,
+		TrueHDAudio		= 0x83,
+		EAC3Audio		= 0x84,
+		DTSHDAudio		= 0x85,
+		DTSHDMAAudio	= 0x86,
+		PresentationGraphics	= 0x90,
+		InteractiveGraphics		= 0x91,
 		VC1Video		= 0xEA,
 	}
 	#endregion

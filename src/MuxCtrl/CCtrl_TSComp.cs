@@ -84,21 +84,308 @@ namespace MuxCtrl
 		
 		// TSMainType - 2014/1/17 - start
 		string currentFile;
+		string tsClientName;
 		
 		internal CCtrl_TSComp(MuxParamReader.CParamReader pParam, MuxBase.WarningDelegate pWD, TSRemoteStruct tsRemoteStruct)
 			: base(pWD)
 		{
-			throw new NotImplementedException();
+			paramReader = pParam;
+			tsCompWarningDelegate = pWD;
+			m2tsCreateGroupList = pParam.GetM2TSCreateGroup();
+			
+			if (tsRemoteStruct == null)
+			{
+				defaultTSExecuteInfo = new TSExecuteInfo();
+				defaultTSExecuteInfo.excuteTsComp = new TS_Wapper.CTSWapper(new MuxBase.ErrorDelegate(CompErrDelegate), new MuxBase.WarningDelegate(CompWngDelegate));
+				tsExecInfoList = new TSExecuteInfo[] { defaultTSExecuteInfo };
+			}
+			else
+			{
+				// TS サーバーごとに一つ (接続は TSS_INITIALIZE で)
+				tsClientName = tsRemoteStruct.clientName;
+				tsExecInfoList = new TSExecuteInfo[tsRemoteStruct.tsServerInfo.Length];
+				for (int i = 0; tsExecInfoList.Length > i; i++)
+				{
+					tsExecInfoList[i] = new TSExecuteInfo();
+					tsExecInfoList[i].excuteTsServerName = tsRemoteStruct.tsServerInfo[i].serverName;
+					tsExecInfoList[i].excuteTsPort = tsRemoteStruct.tsServerInfo[i].port;
+				}
+			}
+			
+			// 各 TSExecuteInfo の段階とステータス (SetStatus は currentExecNum のものを書く)
+			for (int i = 0; tsExecInfoList.Length > i; i++)
+			{
+				tsExecInfoList[i].excuteTsCurrentStage = TsStage.TSS_INITIALIZE;
+				currentExecNum = i;
+				SetStatus(GetDetailMsg(MuxStatusCode.MUXSTCD_TSC_PROGRESS, "", 0, ""));
+			}
+			currentExecNum = 0;
 		}
 
 		internal bool CCtrl_TSCompInit()
 		{
-			throw new NotImplementedException();
+			this.TSCompSts = CompStatus.COMP_STS_NORMAL;
+			return true;
 		}
 
 		public CompStatus CallNextFunc()
 		{
-			throw new NotImplementedException();
+			bool rc = true;
+			MuxBase.CLPI clpi;
+			
+			try
+			{
+				// 設定中 (TSS_M2TS の後 TSS_CREATE まで) は currentGroup などを共有するので同じ TSExecuteInfo を続ける
+				TsStage stage = tsExecInfoList[currentExecNum].excuteTsCurrentStage;
+				if (stage <= TsStage.TSS_M2TS || stage >= TsStage.TSS_GET_PROGRESS)
+				{
+					currentExecNum = (currentExecNum + 1) % tsExecInfoList.Length;
+				}
+				TSExecuteInfo execInfo = tsExecInfoList[currentExecNum];
+				TS_Wapper.ITSComp tsComp = execInfo.excuteTsComp;
+				stage = execInfo.excuteTsCurrentStage;
+				
+				switch (stage)
+				{
+					case TsStage.TSS_INITIALIZE:
+						if (tsComp == null)
+						{
+							CCtrl_RTSComp rtsComp = new CCtrl_RTSComp(new MuxBase.ErrorDelegate(CompErrDelegate), new MuxBase.WarningDelegate(CompWngDelegate), execInfo.excuteTsServerName, execInfo.excuteTsPort, tsClientName);
+							try
+							{
+								rtsComp.Connect();
+							}
+							catch (System.Exception e)
+							{
+								CompErrDelegate(GetDetailMsg(MuxStatusCode.ERR_RTS_CONNECT, e.Message, 0, execInfo.excuteTsServerName + ":" + execInfo.excuteTsPort));
+								break;
+							}
+							execInfo.excuteTsComp = rtsComp;
+						}
+						execInfo.excuteTsCurrentStage = TsStage.TSS_M2TS;
+						break;
+					
+					case TsStage.TSS_M2TS:
+						if (CCtrl_SetM2TS(execInfo))
+						{
+							isAlreadyAttached = false;
+							clpi = paramReader.StrToCLPI(currentTSFile);
+							TS_Wapper.M2TSPram m2tsPram = new TS_Wapper.M2TSPram();
+							m2tsPram.ClipFileName = currentTSFile;
+							m2tsPram.M2TSFileName = System.IO.Path.Combine(clpi.m2tsDirList.TS_M2TS_output_dir, currentTSFile + ".m2ts");
+							m2tsPram.IntermediateDir = clpi.m2tsDirList.TS_Intermediatefile_dir;
+							m2tsPram.TSRecordingRate = paramReader.GetRecordingRate(currentTSFile);
+							rc = tsComp.M2TS(ref m2tsPram);
+							execInfo.excuteTsCurrentStage = TsStage.TSS_SET_APP_TYPE;
+						}
+						else if (m2tsCreateGroupList.Count == 0)
+						{
+							execInfo.excuteTsCurrentStage = TsStage.TSS_TERMINATION;
+						}
+						break;
+					
+					case TsStage.TSS_SET_APP_TYPE:
+						rc = tsComp.SetApplicationType(paramReader.StrToCLPI(currentTSFile).clipInfo.ApplicationType);
+						execInfo.excuteTsCurrentStage = TsStage.TSS_ADD_STC_SEQ;
+						break;
+					
+					case TsStage.TSS_ADD_STC_SEQ:
+						rc = tsComp.AddStcSequence();
+						currentESCnt = 0;
+						paramReader.GetCount_ES(currentTSFile, (int)currentSeqCnt, ref seqIfoEsCount);
+						execInfo.excuteTsCurrentStage = TsStage.TSS_ADDES;
+						break;
+					
+					case TsStage.TSS_ADDES:
+						clpi = paramReader.StrToCLPI(currentTSFile);
+						rc = tsComp.AddEs(CreateAddEsPram(clpi, clpi.stcSequenceInfo[currentSeqCnt].EsDataInfo[currentESCnt]));
+						if (++currentESCnt < seqIfoEsCount)
+						{
+							break;
+						}
+						if (++currentSeqCnt < tsSequenceCount)
+						{
+							execInfo.excuteTsCurrentStage = TsStage.TSS_ADD_STC_SEQ;
+						}
+						else
+						{
+							execInfo.excuteTsCurrentStage = isAlreadyAttached ? TsStage.TSS_ATTACH_M2TS : TsStage.TSS_SET_COPY_PERM_IND;
+						}
+						break;
+					
+					case TsStage.TSS_SET_COPY_PERM_IND:
+						rc = tsComp.SetCopyPermissionIndicator(paramReader.StrToCLPI(currentTSFile).tpExtraHeader.copy_permission_indicator);
+						execInfo.excuteTsCurrentStage = TsStage.TSS_SET_CAP_SERV_DESC;
+						break;
+					
+					case TsStage.TSS_SET_CAP_SERV_DESC:
+						foreach (MuxBase.StreamsInPS ps in paramReader.StrToCLPI(currentTSFile).programInfo)
+						{
+							VideoInfo video = ps.StreamCodingInfo.pInfo as VideoInfo;
+							if (video != null && video.pCaptionServiceDescriptor != null)
+							{
+								TS_Wapper.SetCaptionParam caption = new TS_Wapper.SetCaptionParam();
+								caption.Language = video.pCaptionServiceDescriptor.Language;
+								caption.CcType = video.pCaptionServiceDescriptor.CcType;
+								caption.Line21Field = video.pCaptionServiceDescriptor.Line21Field;
+								caption.CaptionServiceNo = video.pCaptionServiceDescriptor.CaptionServiceNo;
+								caption.EasyReader = video.pCaptionServiceDescriptor.EasyReader;
+								caption.WideAspectRatio = video.pCaptionServiceDescriptor.WideAspectRatio;
+								rc = tsComp.SetCaptionServiceDescriptor(ref caption);
+							}
+						}
+						execInfo.excuteTsCurrentStage = TsStage.TSS_SET_MUX_OPTION;
+						break;
+					
+					case TsStage.TSS_SET_MUX_OPTION:
+						tsComp.SetMuxOption(paramReader.StrToCLPI(currentTSFile).muxOption);
+						// CLPI は HDMV_TS_Descriptor を持たない (CCLIPReader が読まない) ので
+						// TSS_SET_HDMV_COPY_CTRL_DESC と TSS_SET_SYSTEM_USE_DESC は呼ぶものがない
+						execInfo.excuteTsCurrentStage = TsStage.TSS_SET_BUFFER_SIZE;
+						break;
+					
+					case TsStage.TSS_SET_BUFFER_SIZE:
+						clpi = paramReader.StrToCLPI(currentTSFile);
+						rc = tsComp.SetBufferSize(clpi.m2tsDirList.TS_M2TS_output_RwBufferSize, clpi.m2tsDirList.TS_Intermediatefile_RwBufferSize);
+						execInfo.excuteTsCurrentStage = TsStage.TSS_SET_DRIVE_TYPE;
+						break;
+					
+					case TsStage.TSS_SET_DRIVE_TYPE:
+						rc = SetDriveType();
+						execInfo.excuteTsCurrentStage = TsStage.TSS_ATTACH_M2TS;
+						break;
+					
+					case TsStage.TSS_ATTACH_M2TS:
+						// グループの残りの CLIP (アングルは AttachM2ts、シームレス接続は ConnectM2ts)
+						if (currentGroup.pClipFileName.Count == 0)
+						{
+							execInfo.excuteTsCurrentStage = TsStage.TSS_SET_ANGLE_MODE;
+							break;
+						}
+						currentTSFile = currentGroup.pClipFileName[0] as string;
+						currentGroup.pClipFileName.RemoveAt(0);
+						clpi = paramReader.StrToCLPI(currentTSFile);
+						string m2tsFile = System.IO.Path.Combine(clpi.m2tsDirList.TS_M2TS_output_dir, currentTSFile + ".m2ts");
+						if (currentGroup.AngleMode == TS_Wapper.TSWRAP_AngleMode.TSWRAP_ANGLE_MULTI)
+						{
+							TS_Wapper.AttachM2TSParam attachPram = new TS_Wapper.AttachM2TSParam();
+							attachPram.ClipFileName = currentTSFile;
+							attachPram.M2TSFileName = m2tsFile;
+							attachPram.IntermediateDir = clpi.m2tsDirList.TS_Intermediatefile_dir;
+							attachPram.TSRecordingRate = paramReader.GetRecordingRate(currentTSFile);
+							rc = tsComp.AttachM2ts(ref attachPram);
+						}
+						else
+						{
+							rc = tsComp.ConnectM2ts(m2tsFile);
+						}
+						isAlreadyAttached = true;
+						currentSeqCnt = 0;
+						paramReader.GetCount_Sequence(currentTSFile, ref tsSequenceCount);
+						execInfo.excuteTsCurrentStage = TsStage.TSS_ADD_STC_SEQ;
+						break;
+					
+					case TsStage.TSS_SET_ANGLE_MODE:
+						rc = tsComp.SetAngleMode(currentGroup.AngleMode);
+						execInfo.excuteTsCurrentStage = TsStage.TSS_SET_CONNECTION_MODE;
+						break;
+					
+					case TsStage.TSS_SET_CONNECTION_MODE:
+						rc = tsComp.SetConnectionMode(currentGroup.SeamlessConnection);
+						execInfo.excuteTsCurrentStage = TsStage.TSS_CREATE;
+						break;
+					
+					case TsStage.TSS_CREATE:
+						rc = tsComp.Create();
+						execInfo.excuteTsCurrentStage = TsStage.TSS_GET_PROGRESS;
+						break;
+					
+					case TsStage.TSS_GET_PROGRESS:
+						if (GetProgress())
+						{
+							execInfo.excuteTsCurrentStage = TsStage.TSS_CLEAN;
+						}
+						break;
+					
+					case TsStage.TSS_CLEAN:
+						rc = tsComp.Clean();
+						SetStatus(GetDetailMsg(MuxStatusCode.MUXSTCD_TSC_PROGRESS, "", 0, ""));
+						execInfo.excuteTsClipFilename = null;
+						execInfo.excuteTsCurrentStage = TsStage.TSS_M2TS;
+						break;
+				}
+				
+				if (!rc)
+				{
+					CompErrDelegate(GetDetailMsg(MuxStatusCode.M1F_C_MAIN, stage.ToString(), 0, currentTSFile));
+				}
+			}
+			catch (System.Exception e)
+			{
+				if (e.GetType() == typeof(MuxBase.MuxApplicationException))
+				{
+					throw (e);
+				}
+				else
+				{
+					this.ThrowMuxErr(MuxStatusCode.M1F_C_MAIN, e.Message);
+				}
+			}
+			
+			if (this.TSCompSts == CompStatus.COMP_STS_ERROR)
+			{
+				SetStatus(errorStatus);
+				tsExecInfoList[currentExecNum].excuteTsStatus.MsgType = Ctrl.MessageType.MSGTYPE_ERROR;
+				return CompStatus.COMP_STS_ERROR;
+			}
+			if (this.TSCompSts == CompStatus.COMP_STS_CANCEL)
+			{
+				return CompStatus.COMP_STS_CANCEL;
+			}
+			if (IsAllTerminateion())
+			{
+				SetStatus(GetDetailMsg(MuxStatusCode.MUXSTCD_TSC_END, "", 0, ""));
+				return CompStatus.COMP_STS_COMPLETE;
+			}
+			return CompStatus.COMP_STS_NORMAL;
+		}
+
+		// ESData と CLPI の StreamCodingInfo (stream_PID で探す) から AddEs のパラメータを作る
+		TS_Wapper.AddEsPram CreateAddEsPram(MuxBase.CLPI clpi, MuxBase.ESData es)
+		{
+			TS_Wapper.AddEsPram addEsPram = new TS_Wapper.AddEsPram();
+			MuxBase.StreamCodingInfo codingInfo = null;
+			
+			foreach (MuxBase.StreamsInPS ps in clpi.programInfo)
+			{
+				if (ps.StreamPID == es.Stream_PID)
+				{
+					codingInfo = ps.StreamCodingInfo;
+				}
+			}
+			
+			if (codingInfo.pInfo is AudioInfoAC3)
+			{
+				TS_Wapper.AddEsPramAC3Audio ac3 = new TS_Wapper.AddEsPramAC3Audio();
+				ac3.ac3Type = ((AudioInfoAC3)codingInfo.pInfo).ac3Type;
+				ac3.mlpSampleingRate = ((AudioInfoAC3)codingInfo.pInfo).mlpSampleingRate;
+				addEsPram = ac3;
+			}
+			else if (codingInfo.pInfo is AudioInfoDTS)
+			{
+				TS_Wapper.AddEsPramDTSAudio dts = new TS_Wapper.AddEsPramDTSAudio();
+				dts.dtsType = ((AudioInfoDTS)codingInfo.pInfo).dtsType;
+				addEsPram = dts;
+			}
+			
+			addEsPram.Stream_PID = es.Stream_PID;
+			addEsPram.StreamCodingType = codingInfo.Type;
+			addEsPram.StreamPresentationStartTime = es.StreamPresentationStartTime;
+			addEsPram.VES_InputFileName = es.VES_InputFileName;
+			addEsPram.MUI_InputFileName = es.MUI_InputFileName;
+			addEsPram.OUI_InputFileName = es.OUI_InputFileName;
+			addEsPram.RwBufferSize = es.ESData_RwBufferSize;
+			return addEsPram;
 		}
 
 		public sealed override bool Cancel()
@@ -541,6 +828,31 @@ namespace MuxCtrl
 			int r = (int)rtsCompWarningDelegate(si);
 			return r;
 		}
+
+		// TS サーバーにつなぐ (TCP チャネルはプロセスで一度だけ登録: 0 番ポートでコールバックを受ける)
+		public void Connect()
+		{
+			lock (typeof(CCtrl_RTSComp))
+			{
+				if (!channelRegistered)
+				{
+					System.Runtime.Remoting.Channels.BinaryServerFormatterSinkProvider serverProv = new System.Runtime.Remoting.Channels.BinaryServerFormatterSinkProvider();
+					serverProv.TypeFilterLevel = System.Runtime.Serialization.Formatters.TypeFilterLevel.Full;
+					System.Collections.IDictionary props = new System.Collections.Hashtable();
+					props["port"] = 0;
+					System.Runtime.Remoting.Channels.ChannelServices.RegisterChannel(new System.Runtime.Remoting.Channels.Tcp.TcpChannel(props, new System.Runtime.Remoting.Channels.BinaryClientFormatterSinkProvider(), serverProv), false);
+					channelRegistered = true;
+				}
+			}
+			
+			rtsComp = (RemoteTS.RemoteTSWapper)System.Activator.GetObject(typeof(RemoteTS.RemoteTSWapper), "tcp://" + serverName + ":" + portNum + "/RemoteTSWapper");
+			rtsLease = (System.Runtime.Remoting.Lifetime.ILease)System.Runtime.Remoting.RemotingServices.GetLifetimeService(rtsComp);
+			rtsSponsor = new CRtsSponsor(this);
+			rtsLease.Register(rtsSponsor);
+			rtsComp.SetDelegate(new MuxBase.ErrorDelegate(rtsErrDelegate), new MuxBase.WarningDelegate(rtsWngDelegate), clientName);
+		}
+		
+		private static bool channelRegistered;
 
 		public bool canConectionClose()
 		{

@@ -795,6 +795,10 @@ namespace MuxParamReader
                 {
                     pPL_ExtensionData.SubPathEntriesExtension = this.getBlockSubPathExtension(pNodeOfStreamIdAndValue);
                 }
+                else if (string.Equals(sLocalName, "STN_table_SS"))
+                {
+                    pPL_ExtensionData.STN_table_SS = this.getBlock_STN_table_SS(pNodeOfStreamIdAndValue);
+                }
 
             } //end for(j = 0; j < pNodeList.Count; j++)
 
@@ -1616,7 +1620,219 @@ namespace MuxParamReader
             return entry;
         }
     
-        private PlayItemInfo getBlockPlayItem(XmlNode pNode) { throw new NotImplementedException(); }
-        private string[] getBlockMultiClipEntries(XmlNode pNode) { throw new NotImplementedException(); }
+        //---------------------------------------------------------------------
+        //概 要：MoviePlayList XMLを読み込み、<MPLS>ごとにMPLSInfoを作る
+        //詳 説：XMLがスキーマを指していれば検証する
+        //引 数：MoviePlayList XMLファイル名
+        //戻り値：void
+        //---------------------------------------------------------------------
+        public void LoadXml(string fileName)
+        {
+            int i;
+            XmlReaderSettings settings;
+            XmlReader reader;
+            XmlDocument doc;
+            XmlNodeList pNodes;
+            ArrayList pList;
+
+            settings = new XmlReaderSettings();
+            settings.ValidationType = ValidationType.Schema;
+            settings.ValidationFlags |= XmlSchemaValidationFlags.ProcessSchemaLocation;
+            settings.ValidationFlags |= XmlSchemaValidationFlags.ProcessInlineSchema;
+            settings.ValidationEventHandler += new ValidationEventHandler(ValidationCallBack);
+
+            doc = new XmlDocument();
+            reader = XmlReader.Create(fileName, settings);
+            try
+            {
+                doc.Load(reader);
+            }
+            finally
+            {
+                reader.Close();
+            }
+
+            pNodes = doc.DocumentElement.ChildNodes;
+            pList = new ArrayList();
+            for (i = 0; i < pNodes.Count; i++)
+            {
+                //--- Elementでなければ、continue。
+                if (pNodes[i].NodeType != XmlNodeType.Element)
+                {
+                    continue;
+                }
+                if (string.Equals(pNodes[i].LocalName, "MPLS"))
+                {
+                    pList.Add(getBlockMPLS(pNodes[i]));
+                }
+            }
+            this.mpls = pList.ToArray(typeof(MPLSInfo)) as MPLSInfo[];
+        }
+
+        //---------------------------------------------------------------------
+        //概 要：<MPLS>(FileName属性)を解析してMPLSInfoを返す
+        //詳 説：<PlayList>(<Loop_PlayItem>,<Loop_SubPath>)、<PlayListMark>、<ExtensionData>
+        //引 数：<MPLS>のXMLノード
+        //戻り値：MPLSInfo
+        //---------------------------------------------------------------------
+        private MPLSInfo getBlockMPLS(XmlNode pNode)
+        {
+            int i, j;
+            XmlNodeList pNodes;
+            XmlNodeList pPlayListNodes;
+            XmlAttribute pAttr;
+            MPLSInfo pInfo;
+            string sLocalName;
+
+            pInfo = new MPLSInfo();
+            pAttr = pNode.Attributes["FileName"];
+            if (pAttr != null)
+            {
+                pInfo.FileName = pAttr.Value;
+            }
+            pInfo.PlayItems = new PlayItemInfo[0];
+            pInfo.SubPaths = new SubPathInfo[0];
+            pInfo.PlayListMarks = new PL_MarkInfo[0];
+
+            pNodes = pNode.ChildNodes;
+            for (i = 0; i < pNodes.Count; i++)
+            {
+                if (pNodes[i].NodeType != XmlNodeType.Element)
+                {
+                    continue;
+                }
+
+                sLocalName = pNodes[i].LocalName;
+                if (string.Equals(sLocalName, "PlayList"))
+                {
+                    pPlayListNodes = pNodes[i].ChildNodes;
+                    for (j = 0; j < pPlayListNodes.Count; j++)
+                    {
+                        if (pPlayListNodes[j].NodeType != XmlNodeType.Element)
+                        {
+                            continue;
+                        }
+                        if (string.Equals(pPlayListNodes[j].LocalName, "Loop_PlayItem"))
+                        {
+                            pInfo.PlayItems = getBlockLoopPlayItem(pPlayListNodes[j]);
+                        }
+                        else if (string.Equals(pPlayListNodes[j].LocalName, "Loop_SubPath"))
+                        {
+                            pInfo.SubPaths = getBlockLoopSubPath(pPlayListNodes[j]);
+                        }
+                    }
+                }
+                else if (string.Equals(sLocalName, "PlayListMark"))
+                {
+                    pInfo.PlayListMarks = getBlockPlayListMark(pNodes[i]);
+                }
+                else if (string.Equals(sLocalName, "ExtensionData"))
+                {
+                    pInfo.ExtensionData = getBlockPL_ExtensionData(pNodes[i]);
+                }
+            }
+            return pInfo;
+        }
+
+        //---------------------------------------------------------------------
+        //概 要：<PlayItem>を解析してPlayItemInfoを返す
+        //詳 説：マルチアングルは<Select_is_multi_angle>下の<Loop_angle>
+        //引 数：<PlayItem>のXMLノード
+        //戻り値：PlayItemInfo
+        //---------------------------------------------------------------------
+        private PlayItemInfo getBlockPlayItem(XmlNode pNode)
+        {
+            int i, j;
+            XmlNodeList pNodes;
+            XmlNodeList pAngleNodes;
+            PlayItemInfo pItemInfo;
+            string sLocalName;
+            byte connection_condition;
+
+            pItemInfo = new PlayItemInfo();
+            pNodes = pNode.ChildNodes;
+            for (i = 0; i < pNodes.Count; i++)
+            {
+                if (pNodes[i].NodeType != XmlNodeType.Element)
+                {
+                    continue;
+                }
+
+                sLocalName = pNodes[i].LocalName;
+                if (string.Equals(sLocalName, "Clip_Information_file_name"))
+                {
+                    pItemInfo.ClipInfoFileName = pNodes[i].InnerText;
+                }
+                else if (string.Equals(sLocalName, "is_multi_angle"))
+                {
+                    pItemInfo.IsMultiAngle = XmlConvert.ToBoolean(pNodes[i].InnerText);
+                }
+                else if (string.Equals(sLocalName, "connection_condition"))
+                {
+                    connection_condition = XmlConvert.ToByte(pNodes[i].InnerText);
+                    if (connection_condition == 5)
+                    {
+                        pItemInfo.ConnectionCondition = MuxConnectionMode.SP_ROUND_DIV_BODY;
+                    }
+                    else if (connection_condition == 6)
+                    {
+                        pItemInfo.ConnectionCondition = MuxConnectionMode.SP_END_DIV_BODY;
+                    }
+                    else
+                    {
+                        pItemInfo.ConnectionCondition = MuxConnectionMode.SP_0;
+                    }
+                }
+                else if (string.Equals(sLocalName, "IN_time"))
+                {
+                    pItemInfo.InTime = (ulong)XmlConvert.ToInt64(pNodes[i].InnerText);
+                }
+                else if (string.Equals(sLocalName, "OUT_time"))
+                {
+                    pItemInfo.OutTime = (ulong)XmlConvert.ToInt64(pNodes[i].InnerText);
+                }
+                else if (string.Equals(sLocalName, "Select_is_multi_angle"))
+                {
+                    pAngleNodes = pNodes[i].ChildNodes;
+                    for (j = 0; j < pAngleNodes.Count; j++)
+                    {
+                        if (pAngleNodes[j].NodeType != XmlNodeType.Element)
+                        {
+                            continue;
+                        }
+                        if (string.Equals(pAngleNodes[j].LocalName, "Loop_angle"))
+                        {
+                            pItemInfo.AngleClipFileNames = getBlockLoop_angle(pAngleNodes[j]);
+                        }
+                    }
+                }
+            }
+            return pItemInfo;
+        }
+
+        //---------------------------------------------------------------------
+        //概 要：<multi_clip_entries>下の<Loop_subClip_entry>からClip名の配列を作る
+        //引 数：<multi_clip_entries>のXMLノード
+        //戻り値：Clip_Information_file_name の配列
+        //---------------------------------------------------------------------
+        private string[] getBlockMultiClipEntries(XmlNode pNode)
+        {
+            int i;
+            XmlNodeList pNodes;
+
+            pNodes = pNode.ChildNodes;
+            for (i = 0; i < pNodes.Count; i++)
+            {
+                if (pNodes[i].NodeType != XmlNodeType.Element)
+                {
+                    continue;
+                }
+                if (string.Equals(pNodes[i].LocalName, "Loop_subClip_entry"))
+                {
+                    return getBlockLoopSubClipEntry(pNodes[i]);
+                }
+            }
+            return new string[0];
+        }
     }
 }

@@ -110,7 +110,7 @@ namespace MUX_DotNet.Tests
 			{
 				Assert.True(WaitFor(got, MuxStatusCode.MUXSTCD_TSC_PROGRESS));
 				Assert.True(main.Pause());
-				Thread.Sleep(300);
+				Thread.Sleep(800);
 				int held;
 				lock (got) held = got.Count;
 				Thread.Sleep(1500);

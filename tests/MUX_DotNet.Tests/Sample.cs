@@ -22,6 +22,7 @@ namespace MUX_DotNet.Tests
 			foreach (string f in Directory.GetFiles(src, "*", SearchOption.AllDirectories))
 			{
 				string to = Path.Combine(dst, f.Substring(src.Length + 1));
+				if (to.StartsWith(Path.Combine(dst, "out"))) continue;	// the example's outputs
 				Directory.CreateDirectory(Path.GetDirectoryName(to));
 				File.Copy(f, to);
 			}

@@ -1593,10 +1593,147 @@ namespace MuxParamReader
             return retvalue;
         }
     
-        private StreamsInPS[] getBlockProgramSequences(XmlNode pNode) { throw new NotImplementedException(); }
-        private StreamCodingInfo getBlockCodingInfo(XmlNodeList pList, StreamCodingType type) { throw new NotImplementedException(); }
-        private TS_Wapper.AddEsPramAC3Audio.Ac3StreamType ConvStringToAc3StreamType(string str) { throw new NotImplementedException(); }
-        private TS_Wapper.AddEsPramAC3Audio.MlpSamplingRate ConvStringToMlpSampleingRate(string str) { throw new NotImplementedException(); }
-        private TS_Wapper.AddEsPramDTSAudio.DtsStreamType ConvStringToDtsStreamType(string str) { throw new NotImplementedException(); }
+        // CLIP 記述子 XML を読む (XML がスキーマを指していれば検証する)
+        public void LoadXml(string fileName)
+        {
+            XmlReaderSettings settings = new XmlReaderSettings();
+            settings.ValidationType = ValidationType.Schema;
+            settings.ValidationFlags |= XmlSchemaValidationFlags.ProcessSchemaLocation;
+            settings.ValidationFlags |= XmlSchemaValidationFlags.ProcessInlineSchema;
+            settings.ValidationEventHandler += new ValidationEventHandler(ValidationCallBack);
+
+            XmlDocument doc = new XmlDocument();
+            XmlReader reader = XmlReader.Create(fileName, settings);
+            try
+            {
+                doc.Load(reader);
+            }
+            finally
+            {
+                reader.Close();
+            }
+            clip = getBlockAllCLPIs(doc.DocumentElement);
+        }
+
+        private StreamsInPS[] getBlockProgramSequences(XmlNode pNode)
+        {
+            var nodeList = pNode.ChildNodes;
+            ArrayList arr = new ArrayList();
+            string tmp = null;
+
+            for (int i = 0; i < nodeList.Count; i++)
+            {
+                if (nodeList.Item(i).NodeType != XmlNodeType.Element)
+                    continue;
+
+                tmp = nodeList.Item(i).LocalName;
+                if (tmp.Equals("Loop_stream_in_ps"))
+                {
+                    XmlNodeList psList = nodeList.Item(i).ChildNodes;
+                    for (int j = 0; j < psList.Count; j++)
+                    {
+                        if (psList.Item(j).NodeType != XmlNodeType.Element)
+                            continue;
+
+                        tmp = psList.Item(j).LocalName;
+                        if (tmp.Equals("streams_in_ps"))
+                            arr.Add(getBlockStreamsInPS(psList.Item(j)));
+                    }
+                }
+            }
+            return (arr.ToArray(typeof(StreamsInPS)) as StreamsInPS[]);
+        }
+
+        private StreamCodingInfo getBlockCodingInfo(XmlNodeList pList, StreamCodingType type)
+        {
+            StreamCodingInfo retvalue = new StreamCodingInfo();
+            retvalue.Type = type;
+
+            switch (type)
+            {
+                case StreamCodingType.Mpeg2Video:
+                    retvalue.pInfo = new VideoInfoMpeg2();
+                    setBlockCodingInfoVideo(pList, retvalue);
+                    break;
+                case StreamCodingType.Mpeg4AVCVideo:
+                    retvalue.pInfo = new VideoInfoAVC();
+                    setBlockCodingInfoVideo(pList, retvalue);
+                    break;
+                case StreamCodingType.VC1Video:
+                    retvalue.pInfo = new VideoInfoVC1();
+                    setBlockCodingInfoVideo(pList, retvalue);
+                    break;
+                case StreamCodingType.MVCVideo:
+                    // MVC dependent view: 項目は StreamCodingInfo の直下
+                    retvalue.pInfo = new VideoInfoAVC();
+                    setBlockCodingInfoVideo_MVC_Dep(pList, retvalue);
+                    break;
+                case StreamCodingType.LPCMAudio:
+                    retvalue.pInfo = new AudioInfoLPCM();
+                    setBlockCodingInfoAudio(pList, retvalue);
+                    break;
+                case StreamCodingType.AC3Audio:
+                case StreamCodingType.TrueHDAudio:
+                case StreamCodingType.EAC3Audio:
+                    retvalue.pInfo = new AudioInfoAC3();
+                    setBlockCodingInfoAudio(pList, retvalue);
+                    break;
+                case StreamCodingType.DTSAudio:
+                case StreamCodingType.DTSHDAudio:
+                case StreamCodingType.DTSHDMAAudio:
+                    retvalue.pInfo = new AudioInfoDTS();
+                    setBlockCodingInfoAudio(pList, retvalue);
+                    break;
+                case StreamCodingType.PresentationGraphics:
+                    retvalue.pInfo = getBlockCodingInfoGSPresentation(pList);
+                    break;
+                case StreamCodingType.InteractiveGraphics:
+                    retvalue.pInfo = getBlockCodingInfoGSInteractive(pList);
+                    break;
+            }
+            return retvalue;
+        }
+
+        private TS_Wapper.AddEsPramAC3Audio.Ac3StreamType ConvStringToAc3StreamType(string str)
+        {
+            switch (str.Trim())
+            {
+                case "AC3":
+                    return TS_Wapper.AddEsPramAC3Audio.Ac3StreamType.AC3;
+                case "TrueHD":
+                    return TS_Wapper.AddEsPramAC3Audio.Ac3StreamType.TRUEHD;
+                case "E-AC3":
+                    return TS_Wapper.AddEsPramAC3Audio.Ac3StreamType.EAC3;
+            }
+            return TS_Wapper.AddEsPramAC3Audio.Ac3StreamType.AC3;
+        }
+
+        private TS_Wapper.AddEsPramAC3Audio.MlpSamplingRate ConvStringToMlpSampleingRate(string str)
+        {
+            switch (str.Trim())
+            {
+                case "48kHz":
+                    return TS_Wapper.AddEsPramAC3Audio.MlpSamplingRate.MLP_48K;
+                case "96kHz":
+                    return TS_Wapper.AddEsPramAC3Audio.MlpSamplingRate.MLP_96K;
+                case "192kHz":
+                    return TS_Wapper.AddEsPramAC3Audio.MlpSamplingRate.MLP_192K;
+            }
+            return TS_Wapper.AddEsPramAC3Audio.MlpSamplingRate.MLP_48K;
+        }
+
+        private TS_Wapper.AddEsPramDTSAudio.DtsStreamType ConvStringToDtsStreamType(string str)
+        {
+            switch (str.Trim())
+            {
+                case "DTS":
+                    return TS_Wapper.AddEsPramDTSAudio.DtsStreamType.DTS;
+                case "DTS-HD":
+                    return TS_Wapper.AddEsPramDTSAudio.DtsStreamType.DTSHD;
+                case "DTS-HD MA":
+                    return TS_Wapper.AddEsPramDTSAudio.DtsStreamType.DTSHD_MA;
+            }
+            return TS_Wapper.AddEsPramDTSAudio.DtsStreamType.DTS;
+        }
     }
 }

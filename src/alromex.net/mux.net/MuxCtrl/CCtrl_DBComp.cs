@@ -90,14 +90,85 @@ namespace MuxCtrl
 			return;
 		}
 
+		// DB ステージを 1 段進める
 		public override CompStatus CallNextFunc()
 		{
-			throw new NotImplementedException();
+			CompStatus sts = CheckCompSts();
+			if (sts != CompStatus.COMP_STS_NORMAL) {
+				return sts;
+			}
+			
+			switch (m_currentStage) {
+			case DbStage.DBS_INITIALIZE:
+				if (!Initialize()) {
+					CompSts = CompStatus.COMP_STS_ERROR;
+				}
+				m_currentStage = DbStage.DBS_SET_PARAM;
+				break;
+			case DbStage.DBS_SET_PARAM:
+				if (!SetAuiPath() ||
+					!m_DbComp.SetOutputPath(db_params.outputPath) ||
+					!m_DbComp.SetMoviePlayLists(db_params.mplsList)) {
+					CompSts = CompStatus.COMP_STS_ERROR;
+				}
+				nextExecDB = DBFileIndex.idxIndexTable;
+				m_currentStage = DbStage.DBS_SET_ANALYZE_PARAM;
+				break;
+			case DbStage.DBS_SET_ANALYZE_PARAM:
+				// nextExecDB の種別の DB_CreateParameter を探す
+				for (db_params_index = 0; db_params_index < db_params.@params.Length; db_params_index++) {
+					if (db_params.@params[db_params_index].eFileType == (DBFileType)(nextExecDB - DBFileIndex.idxIndexTable)) {
+						break;
+					}
+				}
+				if (db_params_index == db_params.@params.Length) {
+					NextDB();
+					break;
+				}
+				m_currentFile = db_params.@params[db_params_index].xmlFileName;
+				SetStatus("Analyze", m_currentFile, 0);
+				if (!m_DbComp.AnalyzeXmlFile(
+					db_params.@params[db_params_index].xmlFileName,
+					db_params.@params[db_params_index].eFileType)) {
+					CompSts = CompStatus.COMP_STS_ERROR;
+				}
+				m_currentStage = DbStage.DBS_GET_PROGRESS;
+				break;
+			case DbStage.DBS_GET_PROGRESS:
+				if (GetProgress()) {
+					m_currentStage = DbStage.DBS_CLEAN;
+				}
+				break;
+			case DbStage.DBS_CLEAN:
+				if (!Clean()) {
+					CompSts = CompStatus.COMP_STS_ERROR;
+				}
+				NextDB();
+				break;
+			case DbStage.DBS_TERMINATION:
+				Complete();
+				return CompStatus.COMP_STS_COMPLETE;
+			}
+			
+			return CheckCompSts();
 		}
 
+		// 次の DB ファイルへ。全部済めば終了
+		private void NextDB() {
+			nextExecDB++;
+			if (nextExecDB == DBFileIndex.idxEnd) {
+				m_currentStage = DbStage.DBS_TERMINATION;
+			} else {
+				m_currentStage = DbStage.DBS_SET_ANALYZE_PARAM;
+			}
+		}
+
+		// DB ステージ終了のステータス
 		protected override bool Complete()
 		{
-			throw new NotImplementedException();
+			StatusInfo ResultStatus = GetDetailMsg(MuxStatusCode.MUXSTCD_DBC_END, "Complete", 100, "");
+			SetStatus(ResultStatus);
+			return true;
 		}
 	}
 }

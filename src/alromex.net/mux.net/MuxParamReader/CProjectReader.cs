@@ -342,6 +342,60 @@ namespace MuxParamReader
 			return  (String [])MplsList.ToArray(typeof (String));
 		}
 	
-		private MuxDriveType ConvStringToMuxDriveType(String str) { throw new NotImplementedException(); }
+		/// <summary>
+		/// プロジェクト XML を読む (XML が指すスキーマで検証する)
+		/// </summary>
+		/// <param name="fileName">プロジェクト XML ファイル名</param>
+		public void LoadXml(String fileName)
+		{
+			XmlReaderSettings settings = null;
+			XmlReader       reader = null;
+			XmlDocument     doc = null;
+			XmlNodeList     nodeList = null;
+			String          NodeName = null;
+			int				iCount;
+
+			settings = new XmlReaderSettings();
+			settings.ValidationType = ValidationType.Schema;
+			settings.ValidationFlags |= XmlSchemaValidationFlags.ProcessSchemaLocation;
+			settings.ValidationFlags |= XmlSchemaValidationFlags.ProcessInlineSchema;
+			settings.ValidationEventHandler += new ValidationEventHandler(ValidationCallBack);
+
+			doc = new XmlDocument();
+			reader = XmlReader.Create(fileName, settings);
+			try {
+				doc.Load(reader);
+			} finally {
+				reader.Close();
+			}
+
+			prjData = new ProjectDefinitionData();
+			nodeList = doc.DocumentElement.ChildNodes;
+			for(iCount = 0; iCount < nodeList.Count; iCount++) {
+				if( nodeList[iCount].NodeType !=  XmlNodeType.Element ) {
+					continue;
+				}
+
+				NodeName = nodeList[iCount].LocalName;
+				if( String.Equals( NodeName, "Information" )) {
+					prjData.information_block = getBlockInformation( nodeList[iCount] );
+				}else if(String.Equals( NodeName, "XML_List" )) {
+					prjData.xmlList = getBlockXml_List( nodeList[iCount] );
+				}else if(String.Equals( NodeName, "Transaction" )) {
+					prjData.transaction = getBlockTransaction( nodeList[iCount] );
+				}
+			}
+		}
+
+		/// <summary>
+		/// DriveType の文字列を MuxDriveType にする
+		/// </summary>
+		private MuxDriveType ConvStringToMuxDriveType(String str)
+		{
+			if( String.Equals( str.Trim(), "BD9" )) {
+				return MuxDriveType.MUXDVT_BD9;
+			}
+			return MuxDriveType.MUXDVT_BD_ROM;
+		}
 	}
 }

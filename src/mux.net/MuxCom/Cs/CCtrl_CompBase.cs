@@ -131,6 +131,22 @@ namespace MuxCtrl
             return false;
         }
 
+        // エラーならエラー情報をステータスに置く
+        protected CompStatus CheckCompSts()
+        {
+            if (CompSts == CompStatus.COMP_STS_ERROR)
+            {
+                SetStatus(errorStatus);
+                m_statusMsg.MsgType = Ctrl.MessageType.MSGTYPE_ERROR;
+                return CompStatus.COMP_STS_ERROR;
+            }
+            if (CompSts == CompStatus.COMP_STS_CANCEL)
+            {
+                return CompStatus.COMP_STS_CANCEL;
+            }
+            return CompStatus.COMP_STS_NORMAL;
+        }
+
         virtual protected void SetStatus(StatusInfo si)
         {
             m_statusMsg.MsgType = Ctrl.MessageType.MSGTYPE_STATUS;

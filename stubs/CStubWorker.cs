@@ -1,0 +1,151 @@
+// Shared worker of the DB and FS engine stand-ins (stubs/DBComp, stubs/FSComp): runs one job at a time
+// on a thread; Pause/Resume/Cancel/Termination act on it; progress and errors as IMuxComp reports them.
+using System;
+using System.Threading;
+
+using MuxBase;
+using MuxCommon;
+
+namespace Stubs
+{
+	public abstract class CStubWorker : IMuxComp
+	{
+		protected ErrorDelegate m_ErrDelegate;
+		protected WarningDelegate m_WngDelegate;
+
+		private MuxStatusCode m_Code;
+		private Thread m_Thread;
+		private ManualResetEvent m_Run = new ManualResetEvent(true);
+		private volatile bool m_Cancel;
+		private StatusInfo m_Status;
+		private ProgressRetCode m_Ret = ProgressRetCode.PROGRESS_CONTINUE;
+
+		protected CStubWorker(ErrorDelegate ed, WarningDelegate wd, MuxStatusCode code)
+		{
+			m_ErrDelegate = ed;
+			m_WngDelegate = wd;
+			m_Code = code;
+		}
+
+		public bool Initialize()
+		{
+			m_Cancel = false;
+			m_Run.Set();
+			return true;
+		}
+
+		public bool Cancel()
+		{
+			m_Cancel = true;
+			m_Run.Set();
+			return true;
+		}
+
+		public bool Pause()
+		{
+			m_Run.Reset();
+			return true;
+		}
+
+		public bool Resume()
+		{
+			m_Run.Set();
+			return true;
+		}
+
+		public bool Termination(int millisecondsTimeout)
+		{
+			return m_Thread == null || m_Thread.Join(millisecondsTimeout);
+		}
+
+		public ProgressRetCode GetProgress(out StatusInfo ExecuteStatusInfo)
+		{
+			lock (this)
+			{
+				ExecuteStatusInfo = m_Status;
+				return m_Ret;
+			}
+		}
+
+		// ジョブをワーカーで始める (例外は M1F_C_MAIN のエラー)
+		protected void Start(string name, ThreadStart work)
+		{
+			Report(name, 0);
+			lock (this)
+			{
+				m_Ret = ProgressRetCode.PROGRESS_CONTINUE;
+			}
+			m_Thread = new Thread(delegate ()
+			{
+				try
+				{
+					work();
+				}
+				catch (Exception e)
+				{
+					Fail(MuxStatusCode.M1F_C_MAIN, e.Message);
+				}
+			});
+			m_Thread.IsBackground = true;
+			m_Thread.Start();
+		}
+
+		// 前のジョブを終えて忘れる
+		protected void Reset()
+		{
+			Termination(Timeout.Infinite);
+			m_Thread = null;
+			lock (this)
+			{
+				m_Status = new StatusInfo();
+				m_Ret = ProgressRetCode.PROGRESS_CONTINUE;
+			}
+		}
+
+		// 一時停止を待ち、ファイルの開始を知らせる。中止なら false
+		protected bool Next(string name)
+		{
+			m_Run.WaitOne();
+			if (m_Cancel)
+			{
+				return false;
+			}
+			Report(name, 0);
+			return true;
+		}
+
+		protected void Report(string name, float perc)
+		{
+			StatusInfo si = new StatusInfo();
+			si.StatusNum = m_Code;
+			si.ResultTemplate1 = MuxNotice.GetStatusString(m_Code);
+			si.FileName = name;
+			si.Percentage = perc;
+			lock (this)
+			{
+				m_Status = si;
+			}
+		}
+
+		protected void Done()
+		{
+			lock (this)
+			{
+				m_Ret = ProgressRetCode.PROGRESS_COMPLETE;
+			}
+		}
+
+		protected void Fail(MuxStatusCode code, string fileName)
+		{
+			StatusInfo si = new StatusInfo();
+			si.StatusNum = code;
+			si.ResultTemplate1 = MuxNotice.GetStatusString(code);
+			si.FileName = fileName;
+			m_ErrDelegate(si);
+			lock (this)
+			{
+				m_Ret = ProgressRetCode.PROGRESS_ERROR;
+			}
+		}
+	}
+}
