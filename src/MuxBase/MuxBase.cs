@@ -110,7 +110,6 @@ namespace MuxBase
 			{ MuxStatusCode.MUXSTCD_FSC_END, "File system process completed" },
 			{ MuxStatusCode.MUXSTCD_MUX_END, "MUX completed" },
 			{ MuxStatusCode.M1F_C_MAIN, "Internal error" },
-			{ MuxStatusCode.MUXERR_MALLOC, "Out of memory" },
 			{ MuxStatusCode.ERR_DISK_OVERFLOW, "Disk overflow" },
 			{ MuxStatusCode.ERR_FILE_NOT_FOUND, "File not found" },
 			{ MuxStatusCode.MUXERR_PARAM_READER_VALIDATION_ERROR, "Project XML is invalid" },

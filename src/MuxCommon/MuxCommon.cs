@@ -9,8 +9,6 @@ namespace MuxCommon
 	/// </remarks>
 	public enum MuxStatusCode
 	{
-		MUX_STATUS_NONE						= 0,
-
 		// イベント種別 (NotifyEventResult)
 		MUXINFO_FILEPERC_TS					= 1,
 		MUXINFO_FILEPERC_DB					= 2,
@@ -49,7 +47,6 @@ namespace MuxCommon
 
 		// エラー
 		M1F_C_MAIN							= 301,
-		MUXERR_MALLOC						= 302,
 		ERR_DISK_OVERFLOW					= 303,
 		ERR_FILE_NOT_FOUND					= 304,
 		MUXERR_PARAM_READER_VALIDATION_ERROR	= 310,

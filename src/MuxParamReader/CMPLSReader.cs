@@ -1629,29 +1629,11 @@ namespace MuxParamReader
         public void LoadXml(string fileName)
         {
             int i;
-            XmlReaderSettings settings;
-            XmlReader reader;
             XmlDocument doc;
             XmlNodeList pNodes;
             ArrayList pList;
 
-            settings = new XmlReaderSettings();
-            settings.ValidationType = ValidationType.Schema;
-            settings.ValidationFlags |= XmlSchemaValidationFlags.ProcessSchemaLocation;
-            settings.ValidationFlags |= XmlSchemaValidationFlags.ProcessInlineSchema;
-            settings.ValidationEventHandler += new ValidationEventHandler(ValidationCallBack);
-
-            doc = new XmlDocument();
-            reader = XmlReader.Create(fileName, settings);
-            try
-            {
-                doc.Load(reader);
-            }
-            finally
-            {
-                reader.Close();
-            }
-
+            doc = CProjectReader.LoadValidatedXml(fileName, new ValidationEventHandler(ValidationCallBack));
             pNodes = doc.DocumentElement.ChildNodes;
             pList = new ArrayList();
             for (i = 0; i < pNodes.Count; i++)

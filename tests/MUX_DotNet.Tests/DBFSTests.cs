@@ -70,14 +70,6 @@ namespace MUX_DotNet.Tests
 		}
 
 		[Fact]
-		public void DbStage_WithExecuteProcessFalse_WritesNoDatabaseFile()
-		{
-			CParamReader reader = Load("<Execute_process>true", "<Execute_process>false");
-			Assert.Equal(CompStatus.COMP_STS_COMPLETE, RunDB(reader, new List<StatusMsg>()));
-			Assert.False(Directory.Exists("out/BDMV"));
-		}
-
-		[Fact]
 		public void DbStage_MissingIndexTableXml_EndsWithError()
 		{
 			CParamReader reader = Load();

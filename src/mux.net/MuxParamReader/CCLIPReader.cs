@@ -1596,22 +1596,7 @@ namespace MuxParamReader
         // CLIP 記述子 XML を読む (XML がスキーマを指していれば検証する)
         public void LoadXml(string fileName)
         {
-            XmlReaderSettings settings = new XmlReaderSettings();
-            settings.ValidationType = ValidationType.Schema;
-            settings.ValidationFlags |= XmlSchemaValidationFlags.ProcessSchemaLocation;
-            settings.ValidationFlags |= XmlSchemaValidationFlags.ProcessInlineSchema;
-            settings.ValidationEventHandler += new ValidationEventHandler(ValidationCallBack);
-
-            XmlDocument doc = new XmlDocument();
-            XmlReader reader = XmlReader.Create(fileName, settings);
-            try
-            {
-                doc.Load(reader);
-            }
-            finally
-            {
-                reader.Close();
-            }
+            XmlDocument doc = CProjectReader.LoadValidatedXml(fileName, new ValidationEventHandler(ValidationCallBack));
             clip = getBlockAllCLPIs(doc.DocumentElement);
         }
 

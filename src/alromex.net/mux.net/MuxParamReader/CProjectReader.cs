@@ -348,27 +348,12 @@ namespace MuxParamReader
 		/// <param name="fileName">プロジェクト XML ファイル名</param>
 		public void LoadXml(String fileName)
 		{
-			XmlReaderSettings settings = null;
-			XmlReader       reader = null;
 			XmlDocument     doc = null;
 			XmlNodeList     nodeList = null;
 			String          NodeName = null;
 			int				iCount;
 
-			settings = new XmlReaderSettings();
-			settings.ValidationType = ValidationType.Schema;
-			settings.ValidationFlags |= XmlSchemaValidationFlags.ProcessSchemaLocation;
-			settings.ValidationFlags |= XmlSchemaValidationFlags.ProcessInlineSchema;
-			settings.ValidationEventHandler += new ValidationEventHandler(ValidationCallBack);
-
-			doc = new XmlDocument();
-			reader = XmlReader.Create(fileName, settings);
-			try {
-				doc.Load(reader);
-			} finally {
-				reader.Close();
-			}
-
+			doc = LoadValidatedXml(fileName, new ValidationEventHandler(ValidationCallBack));
 			prjData = new ProjectDefinitionData();
 			nodeList = doc.DocumentElement.ChildNodes;
 			for(iCount = 0; iCount < nodeList.Count; iCount++) {
@@ -385,6 +370,27 @@ namespace MuxParamReader
 					prjData.transaction = getBlockTransaction( nodeList[iCount] );
 				}
 			}
+		}
+
+		/// <summary>
+		/// XML を読む (XML が指すスキーマで検証し、エラーは handler へ)
+		/// </summary>
+		internal static XmlDocument LoadValidatedXml(String fileName, ValidationEventHandler handler)
+		{
+			XmlReaderSettings settings = new XmlReaderSettings();
+			settings.ValidationType = ValidationType.Schema;
+			settings.ValidationFlags |= XmlSchemaValidationFlags.ProcessSchemaLocation;
+			settings.ValidationFlags |= XmlSchemaValidationFlags.ProcessInlineSchema;
+			settings.ValidationEventHandler += handler;
+
+			XmlDocument doc = new XmlDocument();
+			XmlReader reader = XmlReader.Create(fileName, settings);
+			try {
+				doc.Load(reader);
+			} finally {
+				reader.Close();
+			}
+			return doc;
 		}
 
 		/// <summary>
