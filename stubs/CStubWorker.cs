@@ -116,11 +116,7 @@ namespace Stubs
 
 		protected void Report(string name, float perc)
 		{
-			StatusInfo si = new StatusInfo();
-			si.StatusNum = m_Code;
-			si.ResultTemplate1 = MuxNotice.GetStatusString(m_Code);
-			si.FileName = name;
-			si.Percentage = perc;
+			StatusInfo si = MuxNotice.GetDetailMsg(m_Code, null, perc, name);
 			lock (this)
 			{
 				m_Status = si;
@@ -137,11 +133,7 @@ namespace Stubs
 
 		protected void Fail(MuxStatusCode code, string fileName)
 		{
-			StatusInfo si = new StatusInfo();
-			si.StatusNum = code;
-			si.ResultTemplate1 = MuxNotice.GetStatusString(code);
-			si.FileName = fileName;
-			m_ErrDelegate(si);
+			m_ErrDelegate(MuxNotice.GetDetailMsg(code, null, 0, fileName));
 			lock (this)
 			{
 				m_Ret = ProgressRetCode.PROGRESS_ERROR;

@@ -138,7 +138,7 @@ namespace MuxBase
 		}
 
 		/// <summary>ステータス詳細情報を作る</summary>
-		public StatusInfo GetDetailMsg(MuxStatusCode StatusNum, string msg, float perc, string fileName)
+		public static StatusInfo GetDetailMsg(MuxStatusCode StatusNum, string msg, float perc, string fileName)
 		{
 			StatusInfo si = new StatusInfo();
 			si.StatusNum = StatusNum;

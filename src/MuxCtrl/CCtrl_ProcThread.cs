@@ -138,7 +138,7 @@ namespace MuxCtrl
 			}
 			catch (System.Exception e)
 			{
-				ProcThreadErrDelegate(this.GetDetailMsg(MuxCommon.MuxStatusCode.M1F_C_MAIN, e.Message, 0, null));
+				ProcThreadErrDelegate(GetDetailMsg(MuxCommon.MuxStatusCode.M1F_C_MAIN, e.Message, 0, null));
 			}
 
 			// Components Termination

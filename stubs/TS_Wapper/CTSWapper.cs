@@ -117,13 +117,7 @@ namespace TS_Wapper
 
 		private StatusInfo Status(string fileName, float perc)
 		{
-			StatusInfo si = new StatusInfo();
-			si.StatusNum = MuxStatusCode.MUXSTCD_TSC_PROGRESS;
-			si.ResultTemplate1 = MuxNotice.GetStatusString(si.StatusNum);
-			si.ResultTemplate2 = "";
-			si.FileName = fileName;
-			si.Percentage = perc;
-			return si;
+			return MuxNotice.GetDetailMsg(MuxStatusCode.MUXSTCD_TSC_PROGRESS, "", perc, fileName);
 		}
 
 		public virtual bool AddEs(AddEsPram addes_struct)
@@ -222,7 +216,7 @@ namespace TS_Wapper
 				{
 					if (!File.Exists(es))
 					{
-						StatusInfo si = new MuxNotice().GetDetailMsg(MuxStatusCode.ERR_FILE_NOT_FOUND, job.ClipFileName, 0, es);
+						StatusInfo si = MuxNotice.GetDetailMsg(MuxStatusCode.ERR_FILE_NOT_FOUND, job.ClipFileName, 0, es);
 						m_ErrDelegate(si);
 						lock (this)
 						{
