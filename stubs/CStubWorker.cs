@@ -19,6 +19,8 @@ namespace Stubs
 		private volatile bool m_Cancel;
 		private StatusInfo m_Status;
 		private ProgressRetCode m_Ret = ProgressRetCode.PROGRESS_CONTINUE;
+		// 済んだファイル (GetProgress が一つずつ知らせる)
+		private System.Collections.Queue m_Done = new System.Collections.Queue();
 
 		protected CStubWorker(ErrorDelegate ed, WarningDelegate wd, MuxStatusCode code)
 		{
@@ -62,6 +64,11 @@ namespace Stubs
 		{
 			lock (this)
 			{
+				if (m_Ret != ProgressRetCode.PROGRESS_ERROR && m_Done.Count > 0)
+				{
+					ExecuteStatusInfo = (StatusInfo)m_Done.Dequeue();
+					return ProgressRetCode.PROGRESS_CONTINUE;
+				}
 				ExecuteStatusInfo = m_Status;
 				return m_Ret;
 			}
@@ -99,6 +106,7 @@ namespace Stubs
 			{
 				m_Status = new StatusInfo();
 				m_Ret = ProgressRetCode.PROGRESS_CONTINUE;
+				m_Done.Clear();
 			}
 		}
 
@@ -119,7 +127,14 @@ namespace Stubs
 			StatusInfo si = MuxNotice.GetDetailMsg(m_Code, null, perc, name);
 			lock (this)
 			{
-				m_Status = si;
+				if (perc == -1)
+				{
+					m_Done.Enqueue(si);
+				}
+				else
+				{
+					m_Status = si;
+				}
 			}
 		}
 
@@ -127,6 +142,7 @@ namespace Stubs
 		{
 			lock (this)
 			{
+				m_Status.FileName = "";
 				m_Ret = ProgressRetCode.PROGRESS_COMPLETE;
 			}
 		}
