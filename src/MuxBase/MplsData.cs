@@ -68,7 +68,7 @@ namespace MuxBase
 	{
 		public byte ref_to_SubPath_id;
 		public byte ref_to_SubClip_entry_id;
-		public byte ref_to_stream_PID_of_subClip;
+		public ushort ref_to_stream_PID_of_subClip;
 	}
 
 	public class SubPathEntriesExtension

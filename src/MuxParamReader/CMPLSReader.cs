@@ -1108,7 +1108,7 @@ namespace MuxParamReader
                                 }
                                 else if (string.Equals(sLocalName, "ref_to_stream_PID_of_subClip"))
                                 {
-                                    stream.ref_to_stream_PID_of_subClip = (byte)XmlConvert.ToUInt16(pNodeList_4.InnerText);
+                                    stream.ref_to_stream_PID_of_subClip = XmlConvert.ToUInt16(pNodeList_4.InnerText);
                                 }
                             } //end for(l = 0;...)
                         }

@@ -57,6 +57,10 @@ namespace MUX_DotNet.Tests
 			Assert.Equal(1u, es4);
 			Assert.Equal(6000000u, reader.GetRecordingRate("00001"));	// 0 -> table by application_type
 			Assert.Equal(48000000u, reader.GetRecordingRate("00002"));
+
+			// the dependent view's stream PID is 16 bits (4114 = 0x1012)
+			Dependent_view_video_stream dep = reader.CreateDBParameter().mplsList[1].ExtensionData.data_block[0].STN_table_SS.DepVideoStream[0];
+			Assert.Equal(4114, dep.ref_to_stream_PID_of_subClip);
 		}
 
 		[Theory]
