@@ -52,32 +52,32 @@ namespace Ctrl
 		{
 			return false;
 		}
-		public override ProgressRetCode GetProgress(out StatusInfo ExecuteStatusInfo)
+		public virtual ProgressRetCode GetProgress(out StatusInfo ExecuteStatusInfo)
 		{
 			return rtsComp.GetProgress( out ExecuteStatusInfo );
 		}
 
 		
 		[return: MarshalAs(UnmanagedType.U1)]
-		public override bool Resume()
+		public virtual bool Resume()
 		{
 			return rtsComp.Resume();
 		}
 		
 		[return: MarshalAs(UnmanagedType.U1)]
-		public override bool Pause()
+		public virtual bool Pause()
 		{
 			return rtsComp.Pause();
 		}
 		
 		[return: MarshalAs(UnmanagedType.U1)]
-		public override bool Cancel()
+		public virtual bool Cancel()
 		{
 			return rtsComp.Cancel();
 		}
 		
 		[return: MarshalAs(UnmanagedType.U1)]
-		public override bool Termination(int millisecondsTimeout)
+		public virtual bool Termination(int millisecondsTimeout)
 		{
 			try
 			{
@@ -90,7 +90,7 @@ namespace Ctrl
 		}
 		
 		[return: MarshalAs(UnmanagedType.U1)]
-		public override bool AddEs( TS_Wapper.AddEsPram addes_struct )
+		public virtual bool AddEs( TS_Wapper.AddEsPram addes_struct )
 		{
 			try
 			{
@@ -103,97 +103,97 @@ namespace Ctrl
 		}
 		
 		[return: MarshalAs(UnmanagedType.U1)]
-		public override bool SetCopyPermissionIndicator(byte permission)
+		public virtual bool SetCopyPermissionIndicator(byte permission)
 		{
 			return rtsComp.SetCopyPermissionIndicator(permission);
 		}
 		
 		[return: MarshalAs(UnmanagedType.U1)]
-		public override bool M2TS(ref TS_Wapper.M2TSPram m2tsPram)
+		public virtual bool M2TS(ref TS_Wapper.M2TSPram m2tsPram)
 		{
 			return rtsComp.M2TS( ref m2tsPram );
 		}
 		
 		[return: MarshalAs(UnmanagedType.U1)]
-		public override bool AddStcSequence()
+		public virtual bool AddStcSequence()
 		{
 			return rtsComp.AddStcSequence();
 		}
 		
 		[return: MarshalAs(UnmanagedType.U1)]
-		public override bool SetApplicationType(MuxAppType applicationType)
+		public virtual bool SetApplicationType(MuxAppType applicationType)
 		{
 			return rtsComp.SetApplicationType( applicationType );
 		}
 		
 		[return: MarshalAs(UnmanagedType.U1)]
-		public override bool AttachM2ts( ref TS_Wapper.AttachM2TSParam attachM2TSParam )
+		public virtual bool AttachM2ts( ref TS_Wapper.AttachM2TSParam attachM2TSParam )
 		{
 			return rtsComp.AttachM2ts( ref attachM2TSParam );
 		}
 		[return: MarshalAs(UnmanagedType.U1)]
-		public override bool ConnectM2ts(string TSFileName)
+		public virtual bool ConnectM2ts(string TSFileName)
 		{
 			return rtsComp.ConnectM2ts( TSFileName );
 		}
 		[return: MarshalAs(UnmanagedType.U1)]
-		public override bool SetDriveType(MuxDriveType driveType)
+		public virtual bool SetDriveType(MuxDriveType driveType)
 		{			
 			return rtsComp.SetDriveType(driveType);
 		}
 		
 		[return: MarshalAs(UnmanagedType.U1)]
-		public override bool SetBufferSize(uint outPutRwBufferSize, uint intermediatefileRwBufferSize)
+		public virtual bool SetBufferSize(uint outPutRwBufferSize, uint intermediatefileRwBufferSize)
 		{
 			return rtsComp.SetBufferSize(outPutRwBufferSize, intermediatefileRwBufferSize);
 		}
 		
 		[return: MarshalAs(UnmanagedType.U1)]
-		public override bool SetAngleMode(TSWRAP_AngleMode angleMode)
+		public virtual bool SetAngleMode(TSWRAP_AngleMode angleMode)
 		{
 			return rtsComp.SetAngleMode( angleMode );
 		}
 		
 		[return: MarshalAs(UnmanagedType.U1)]
-		public override bool SetConnectionMode(MuxConnectionMode connectionMode)
+		public virtual bool SetConnectionMode(MuxConnectionMode connectionMode)
 		{
 			return rtsComp.SetConnectionMode(connectionMode);
 		}
 		
 		[return: MarshalAs(UnmanagedType.U1)]
-		public override bool Create()
+		public virtual bool Create()
 		{
 			return rtsComp.Create();
 		}
 		
 		[return: MarshalAs(UnmanagedType.U1)]
-		public override bool SetCaptionServiceDescriptor(ref TS_Wapper.SetCaptionParam setCaptionParam)
+		public virtual bool SetCaptionServiceDescriptor(ref TS_Wapper.SetCaptionParam setCaptionParam)
 		{
 			return rtsComp.SetCaptionServiceDescriptor(ref setCaptionParam);
 		}
 		
-		public override string GetTSCoreVersionNumber()
+		public virtual string GetTSCoreVersionNumber()
 		{
 			return rtsComp.GetTSCoreVersionNumber();
 		}
-		public override string GetMinorVersion()
+		public virtual string GetMinorVersion()
 		{
 			return rtsComp.GetMinorVersion();
 		}
 		[return: MarshalAs(UnmanagedType.U1)]
-		public override bool Clean()
+		public virtual bool Clean()
 		{			
 			return rtsComp.Clean();
 		}
-		public override void SetBDSystemUseDescriptor( TS_Wapper.BDSystemUseDescriptor SystemUseDescriptor )
+		public virtual void SetBDSystemUseDescriptor( TS_Wapper.BDSystemUseDescriptor SystemUseDescriptor )
 		{
 			rtsComp.SetBDSystemUseDescriptor(SystemUseDescriptor);
 		}
-		public override void SetHdmvCopyControlDescriptor( TS_Wapper.HdmvCopyControlDescriptor tsDescriptor )
+		public virtual void SetHdmvCopyControlDescriptor( TS_Wapper.HdmvCopyControlDescriptor tsDescriptor )
 		{
 			rtsComp.SetHdmvCopyControlDescriptor(tsDescriptor);
 		}
-		public override void SetMuxOption(TS_Wapper.MuxOptionFlags optionFlags)
+		public virtual void SetMuxOption(TS_Wapper.MuxOptionFlags optionFlags)
 		{
 			rtsComp.SetMuxOption(optionFlags);
 		}
