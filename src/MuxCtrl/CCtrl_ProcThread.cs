@@ -564,7 +564,7 @@ namespace MuxCtrl
 			}
 			else
 			{
-				return m_pFsComp.Cancel();
+				return m_pFsComp == null || m_pFsComp.Cancel();
 			}
 		}
 
@@ -595,7 +595,7 @@ namespace MuxCtrl
 			}
 			else
 			{
-				return m_pFsComp.Pause();
+				return m_pFsComp == null || m_pFsComp.Pause();
 			}
 		}
 
@@ -626,7 +626,7 @@ namespace MuxCtrl
 			}
 			else
 			{
-				return m_pFsComp.Resume();
+				return m_pFsComp == null || m_pFsComp.Resume();
 			}
 		}
 
