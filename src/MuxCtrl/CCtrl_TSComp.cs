@@ -512,6 +512,7 @@ namespace MuxCtrl
 		// TSMainType - 2014/1/17 - start
 		public bool Termination(int millisecondsTimeout)
 		{
+			bool rc = true;
 			try
 			{
 				if (null == tsExecInfoList)
@@ -523,10 +524,10 @@ namespace MuxCtrl
 				{
 					if (tsExecInfoList[i].excuteTsComp == null) continue;
 					
-					tsExecInfoList[i].excuteTsComp.Termination(millisecondsTimeout);
+					if (!tsExecInfoList[i].excuteTsComp.Termination(millisecondsTimeout)) rc = false;
 				}
 				
-				this.TSCompSts = CompStatus.COMP_STS_COMPLETE;
+				if (rc) this.TSCompSts = CompStatus.COMP_STS_COMPLETE;
 			}
 			catch (System.Exception e)
 			{
@@ -540,7 +541,7 @@ namespace MuxCtrl
 				}
 			}
 			
-			return true;
+			return rc;
 		}
 		// TSMainType - 2014/1/17 - end
 

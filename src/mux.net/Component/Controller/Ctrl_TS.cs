@@ -210,6 +210,7 @@ internal sealed partial class CCtrl_TSComp : MuxWNotice, IMUXCtrl
 	[return: MarshalAs( UnmanagedType.U1 )]
 	public bool Termination( int millisecondsTimeout )
 	{
+		bool rc = true;
 		try
 		{
 			if (tsExecInfoList == null)
@@ -220,10 +221,16 @@ internal sealed partial class CCtrl_TSComp : MuxWNotice, IMUXCtrl
 			{
 				if (tsExecInfoList[i].excuteTsComp != null)
 				{
-					tsExecInfoList[i].excuteTsComp.Termination(millisecondsTimeout);
+					if (!tsExecInfoList[i].excuteTsComp.Termination(millisecondsTimeout))
+					{
+						rc = false;
+					}
 				}
 			}
-			TSCompSts = CompStatus.COMP_STS_COMPLETE;
+			if (rc)
+			{
+				TSCompSts = CompStatus.COMP_STS_COMPLETE;
+			}
 		}
 		catch( Exception e )
 		{
@@ -236,7 +243,7 @@ internal sealed partial class CCtrl_TSComp : MuxWNotice, IMUXCtrl
 				base.ThrowMuxErr( MuxStatusCode.MUX_E_COMPONENT_INT , e.Message );
 			}
 		}
-		return true;
+		return rc;
 	}
 
 	/// <summary>
