@@ -16,7 +16,7 @@ namespace Ctrl
         private System.Threading.ManualResetEvent m_EventPause;
         private System.Threading.ManualResetEvent m_EventResume;
 
-        //Luwind制御
+        //スレッド制御
         private MuxCtrl.CCtrl_ProcThread m_pProcClass;
         private System.Threading.Thread m_pProcThread;
 

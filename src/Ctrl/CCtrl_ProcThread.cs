@@ -109,7 +109,7 @@ namespace Ctrl
 					m_ProcessFlag |= (uint)Ctrl_ProcessFlag.CTRL_DBPROC;
 				}
 
-				//	judge whether we have to begin Filesmoothing
+				//	judge whether we have to begin FileSystem processing
 				if (pParam.GetFSProcessFlag() == true)
 				{
 					//	Initialize FSComp.

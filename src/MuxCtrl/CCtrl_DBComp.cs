@@ -13,29 +13,29 @@ namespace MuxCtrl
 		
 		private enum DbStage {
 			DBS_ERROR =           7,
-			DBS_TERMINATION =     6, // DB ¿¯·¿¯·¿I¿¯·¿¯·¿¯·¿¯·¿¯·
-			DBS_CLEAN =           5, // DB ¿¯·¿¯·¿_¿¯·¿[¿¯·¿¯·¿¯·¿¯·¿_
-			DBS_GET_PROGRESS =    4, // ¿¯·¿¯·¿_¿¯·¿C¿¯·¿A¿¯·¿¯·¿X¿¯·¿¯·¿¯·¿¯·
-			DBS_SET_ANALYZE_PARAM = 3, // Analyze ¿¯·¿¯·¿p¿¯·¿¯·¿¯·¿[¿¯·¿^¿¯·¿¯·¿¯·¿Z¿¯·¿b¿¯·¿g
-			DBS_SET_PARAM =       2, // ¿¯·¿¯·¿¯·¿p¿¯·¿¯·¿¯·¿[¿¯·¿^¿¯·¿¯·¿¯·¿Z¿¯·¿b¿¯·¿g
-			DBS_INITIALIZE =      1, // ¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿C¿¯·¿j¿¯·¿b¿¯·¿g
+			DBS_TERMINATION =     6, // DB 終了処理
+			DBS_CLEAN =           5, // DB クリーン処理
+			DBS_GET_PROGRESS =    4, // 進捗状況の取得
+			DBS_SET_ANALYZE_PARAM = 3, // Analyze パラメータセット
+			DBS_SET_PARAM =       2, // パラメータセット
+			DBS_INITIALIZE =      1, // 初期化
 			DBS_IDLE =            0
 		};
 		
 		
 		private DbStage m_currentStage;
 		
-		// DB ¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿K¿¯·¿¯·¿¯·¿_
+		// DB コンポーネント
 		private CDBComp		m_DbComp = null;
 		
-		// DB ¿¯·¿¯·¿¯·¿N¿¯·¿¯·¿¯·¿¯·¿p¿¯·¿p¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿[¿¯·¿^
+		// DB 作成用パラメータ
 		private DBParameter			db_params;
 		private int 				db_params_index;
 		private DBFileIndex	nextExecDB;
 
 		
 
-		// ¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿R¿¯·¿¯·¿¯·¿¯·¿X¿¯·¿g¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿_
+		// コンストラクタ
 		internal CCtrl_DBComp(DBParameter dbParam, WarningDelegate pWD) : base(pWD) {
 			m_DbComp = new CDBComp(
 				new ErrorDelegate(this.CompBaseErrDelegate), 
@@ -51,7 +51,7 @@ namespace MuxCtrl
 			return; 
 		}
 
-		// ¿¯·¿AUI ¿¯·¿¯·¿Z¿¯·¿b¿¯·¿g¿¯·¿¯·ML¿¯·¿¯·¿¯·¿X¿¯·¿X¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·
+		// AUI パスのセット
 		[return : MarshalAs(UnmanagedType.U1)]
 		private bool SetAuiPath()
 		{
@@ -61,7 +61,7 @@ namespace MuxCtrl
 			
 			return true;
 		}
-		// ¿¯·¿DBComp ¿¯·¿I¿¯·¿¯·¿¯·¿¯·¿¯·¿j¿¯·¿¯·¿¯·¿¯·¿¯·
+		// DBComp のクリーン処理
 		[return : MarshalAs(UnmanagedType.U1)]
 		private bool Clean() {
 			m_currentFile = "";
@@ -71,7 +71,7 @@ namespace MuxCtrl
 			SetStatus("", "", 0);
 			return true;
 		}
-		// ¿¯·¿¯·¿}¿¯·¿¯·¿f¿¯·¿f¿[¿¯·¿y¿¯·¿_¿[¿¯·¿é¯·¿¯·¿Z¿¯·¿b¿¯·¿g¿¯·¿¯·¿¯·¿X¿¯·¿A¿¯·¿b¿¯·¿v¿¯·¿¯·¿¯·¿R¿¯·¿[¿¯·¿¯·¿¯·¿K
+		// ステータスメッセージのセット
 		protected sealed override void SetStatus(
 			String msgStr, 
 			String fileName, 

@@ -10,12 +10,12 @@ using FSComp;
 namespace MuxCtrl
 {
 	/// <summary>
-	/// CCtrl_FSComp ¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿̈¯·¿̈¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿̈¯·¿¯·¿¯·¿¯·
+	/// CCtrl_FSComp FS コンポーネント制御クラス
 	/// </summary>
 	internal class CCtrl_FSComp : CCtrl_CompBase {
 
 		/// <summary>
-		/// ¿¯·¿f¿¯·¿¯·¿h¿¯·¿¯·¿¯·¿ú\¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·ú\¿¯·¿¯·¿¯·¿¯·
+		/// FS 処理ステージ
 		/// </summary>
 		private enum FsStage {	FSS_ERROR =           8,
 								 FSS_TERMINATION =     7, 
@@ -28,32 +28,32 @@ namespace MuxCtrl
 								 FSS_IDLE =            0 };
 		
 		/// <summary>
-		/// ¿¯·¿¯·¿}¿¯·¿¯·¿f¿¯·¿f¿[¿¯·¿X¿¯·¿e¿¯·¿b¿¯·¿v¿¯·¿¯·¿¯·¿X¿¯·¿e¿¯·¿[¿¯·¿¯·¿¯·¿X
+		/// 現在のステージ
 		/// </summary>
 		private FsStage m_currentStage;
 
 		/// <summary>
-		/// ¿¯·¿FS ¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿K¿¯·¿¯·¿¯·¿_
+		/// FS コンポーネント
 		/// </summary>
 		private CFSComp	m_FsComp;
 
 		/// <summary>
-		/// ¿¯·¿¯·¿FS ¿¯·¿¯·¿¯·¿N¿¯·¿¯·¿¯·¿¯·¿v¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿[¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·
+		/// FS 作成用パラメータ
 		/// </summary>
 		FSParameter		fs_params;
 		
 		/// <summary>
-		/// ¿¯·¿¯·¿DB ¿¯·¿¯·¿¯·¿Â‰¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·
+		/// DB アロケーション実行フラグ
 		/// </summary>
 		bool			m_DB_Alloc_process_flag;
 
 		/// <summary>
-		/// ¿¯·¿¯·¿FS ¿¯·¿¯·¿¯·¿Â‰¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·
+		/// FS 作成実行フラグ
 		/// </summary>
 		bool			m_FS_process_flag;
 
 		/// <summary>
-		/// ¿¯·¿DB_Allocate ¿¯·¿¯·¿¯·¿{¿¯·¿¯·¿s¿¯·¿¯·¿¯·¿¯·ML¿¯·¿¯·¿¯·¿¯·¿X¿¯·¿X¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿_
+		/// DB_Allocate の開始
 		/// </summary>
 		[return: MarshalAs(UnmanagedType.U1)]
 		private bool StartAllocation(){
@@ -70,7 +70,7 @@ namespace MuxCtrl
 
 			return true;
 		}
-		// ¿¯·¿¯·¿¯·¿f¿¯·¿f¿[¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿y¿¯·¿_¿[¿¯·¿é¯·¿¯·¿Z¿¯·¿b¿¯·¿g¿¯·¿¯·¿¯·¿X¿¯·¿A¿¯·¿b¿¯·¿v¿¯·¿¯·¿¯·¿R¿¯·¿[¿¯·¿¯·¿¯·¿K
+		// ステータスメッセージのセット
 		protected override void SetStatus(	String msgStr, String fileName, float perc
 			)
 		{

@@ -10,34 +10,34 @@ using MuxCommon;
 namespace MuxParamReader
 {
 	/// <summary>
-	/// XML¿¯·¿¯·¿¯·¿¯·¿C¿¯·¿X¿_¿¯·¿y¿_¿[¿¯·¿_
+	/// XML パラメータ読み込みクラス
 	/// </summary>
 	internal partial class CParamReader : MuxWNotice {
 		
 		/// <summary>
-		/// ¿¯·¿¯·¿¯·¿K¿¯·¿v¿_¿e¿X¿_¿¯·¿¯·¿f¿[¿¯·¿_¿¯·¿_
+		/// プロジェクト定義データ
 		/// </summary>
 		private ProjectDefinitionData project_definition;
 		
 		/// <summary>
-		/// ¿¯·¿¯·¿¯·¿C¿¯·¿_¿¯·¿b¿¯·¿v¿¯·¿¯·¿¯·¿h¿¯·¿b¿_
+		/// CLPI 情報リスト
 		/// </summary>
 		private CLPI[]	m_CLPI;
 		
 		/// <summary>
-		/// ¿¯·¿¯·¿¯·¿¯·¿_¿¯·¿C¿¯·¿_¿¯·¿b¿¯·¿v¿¯·¿¯·¿¯·¿h¿¯·¿X¿_¿[¿¯·¿b¿¯·¿_
+		/// MPLS 情報リスト
 		/// </summary>
 		private MPLSInfo[]		mpls;
 
 		/// <summary>
-		/// ¿¯·¿¯·¿¯·¿¯·¿X¿_¿_¿¯·¿w¿_¿¯·¿¯·¿b¿¯·¿v¿¯·¿¯·¿¯·¿h¿¯·¿X¿_¿[¿¯·¿b¿¯·¿_
+		/// CLIP から見た DB 情報リスト
 		/// </summary>
 		private DbInformation_SeenFromClip[] clip;
 
 		private	FSParameter fsParam;
 
 		/// <summary>
-		/// ¿¯·¿[¿¯·¿¯·¿¯·¿y¿¯·¿_¿[¿¯·¿W¿¯·¿h¿¯·¿_
+		/// 記録レート
 		/// </summary>
 		private UInt32[]	m_pRecordingRate;
 		private UInt32[]	m_pRecordingRateBD9;
@@ -71,7 +71,7 @@ namespace MuxParamReader
 		
 				
 		/// <summary>
-		/// ¿¯·ML¿¯·¿¯·¿f¿[¿¯·¿{¿_¿¯·¿p¿¯·¿¯·¿¯·¿¯·¿_¿[¿¯·¿µ¿¯·¿¯·¿b¿¯·¿_
+		/// TS 処理を実行できるか
 		/// </summary>
 		[return: MarshalAs(UnmanagedType.U1)]
 		public bool CanExecuteTS() {
@@ -87,7 +87,7 @@ namespace MuxParamReader
 
 		
 		/// <summary>
-		/// ¿¯·¿¯·¿¯·¿C¿¯·¿_¿¯·¿b¿¯·¿v¿¯·¿¯·¿¯·¿h¿¯·¿¯·¿¯·¿¯·¿C¿¯·¿_¿¯·¿b¿¯·¿v¿¯·¿¯·¿¯·¿h¿¯·¿X¿_¿[¿¯·¿b¿¯·¿_¿¯·¿¯·¿¯·¿¯·¿b¿¯·¿v¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·
+		/// ファイル名から CLPI を取得
 		/// </summary>
 		public CLPI StrToCLPI(String FileName){
 			for (int i = 0; i < m_CLPI.Length; i++) {
@@ -99,7 +99,7 @@ namespace MuxParamReader
 		}
 		
 		/// <summary>
-		/// ¿¯·¿¯·¿¯·¿X¿¯·¿X¿_¿_¿¯·¿w¿_¿¯·¿¯·¿b¿¯·¿v¿¯·¿¯·¿¯·¿h¿¯·¿¯·¿¯·¿¯·¿X¿¯·¿X¿_¿_¿¯·¿w¿_¿¯·¿¯·¿b¿¯·¿v¿¯·¿¯·¿¯·¿h¿¯·¿X¿_¿[¿¯·¿b¿¯·¿_¿¯·¿¯·¿¯·¿¯·¿b¿¯·¿v¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·
+		/// ファイル名から DbInformation_SeenFromClip を取得
 		/// </summary>
 		public DbInformation_SeenFromClip StrToSeenFromClip(string FileName)
 		{
@@ -114,7 +114,7 @@ namespace MuxParamReader
 		}
 
 		/// <summary>
-		/// ¿¯·¿¯·¿¯·¿f¿[¿¯·¿¯·¿¯·¿h¿¯·¿b¿¯·¿v¿¯·¿¯·¿¯·¿X¿_¿¯·¿Z¿¯·¿h¿¯·¿¯·¿¯·¿¯·¿h¿¯·¿b¿¯·¿v¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·
+		/// DB パラメータの作成
 		/// </summary>
 		public DBParameter CreateDBParameter()
 		{
@@ -202,7 +202,7 @@ namespace MuxParamReader
 		}
 
 		/// <summary>
-		///  ¿¯·¿¯·¿¯·¿X¿¯·¿L¿_¿¯·¿b¿¯·¿v¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿_¿¯·¿¯·¿¯·¿¯·¿R¿¯·¿[¿¯·¿h¿¯·¿R¿¯·¿l¿¯·¿N¿¯·¿g¿¯·¿_¿¯·¿[¿¯·¿h¿¯·¿¯·¿¯·¿¯·¿A¿¯·¿¯·¿¯·¿¯·¿_
+		///  クリップ間のコネクションコンディションのチェック
 		/// </summary>
 		[return: MarshalAs(UnmanagedType.U1)]
 		private unsafe bool CheckConnectionCondition(Int32 * i) {
@@ -225,7 +225,7 @@ namespace MuxParamReader
 		}
 		
 		/// <summary>
-		/// ¿¯·¿¯·¿¯·¿N¿¯·¿u¿¯·¿¯·¿¯·¿ú¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·
+		/// クリップファイル名の比較
 		/// </summary>
 		[return: MarshalAs(UnmanagedType.U1)]
 		private bool IsClipFileNameComp(CreateGroup pGroupA, CreateGroup pGroupB)
@@ -250,7 +250,7 @@ namespace MuxParamReader
 		}
 
 		/// <summary>
-		/// ¿¯·¿¯·¿¯·¿N¿¯·¿u¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·
+		/// クリップファイルのマージ
 		/// </summary>
 		[return: MarshalAs(UnmanagedType.U1)]
 		private bool MergeClipFile(CreateGroup pGroupA, CreateGroup pGroupB)

@@ -10,17 +10,17 @@ using MuxCommon;
 namespace MuxParamReader
 {
 	/// <summary>
-	/// XML ¿¿ì¿¯·¿¯·¿¯·¿I¿¯·
+	/// XML プロジェクト読み込みクラス
 	/// </summary>
 	internal partial class CProjectReader : MuxWNotice {
 		
 		/// <summary>
-		/// ¿¯·¿¯·¿K¿¯·¿v¿_¿e¿X¿_
+		/// プロジェクトデータ
 		/// </summary>
 		private ProjectDefinitionData prjData;
 		
 		/// <summary>
-		/// ¿¯·¿K¿¯·¿v¿_¿e¿X¿_
+		/// プロジェクトデータ
 		/// </summary>
 		public ProjectDefinitionData Data{
 			get{return prjData;}
@@ -32,7 +32,7 @@ namespace MuxParamReader
 		}
 		
 		/// <summary>
-		/// XML¿¯·¿¯·¿¯·¿¯·¿[¿_¿_¿¯·¿¯·¿X¿¯·¿X¿_¿_¿}¿¯·¿¯·¿_
+		/// XML スキーマ検証のコールバック
 		/// </summary>
 		private void ValidationCallBack(
 			object sender,
@@ -43,10 +43,10 @@ namespace MuxParamReader
 		}
 
 		/// <summary>
-		/// INFORMATION BLOCK¿¯·¿¯·¿X¿_¿¯·¿Z¿_¿¯·¿¯·¿¯·¿¯·¿_
+		/// INFORMATION BLOCK を解析する
 		/// </summary>
-		/// <param name="pNode">INFORMATION BLOCK¿¯·¿_¿¯·¿¯·¿¯·¿¯·¿_¿[¿¯·¿h¿¯·¿¯·¿_</param>
-		/// <returns>INFORMATION BLOCK¿¯·¿_¿¯·¿¯·¿¯·¿¯·¿_¿[¿¯·¿h¿¯·¿¯·¿_¿¯·¿¯·¿X¿_¿_¿¯·¿Z¿_¿¯·¿_¿_¿¯·¿_¿¯·¿¯·¿¯·¿¯·</returns>
+		/// <param name="pNode">INFORMATION BLOCK のノード</param>
+		/// <returns>INFORMATION BLOCK の解析結果</returns>
 		private Information_Block getBlockInformation(XmlNode pNode)
 		{
 			XmlNodeList     nodeList=null;
@@ -77,10 +77,10 @@ namespace MuxParamReader
 			return is_tmp;
 		}
 		/// <summary>
-		/// XML_List¿¯·¿¯·¿X¿_¿¯·¿Z¿_¿¯·¿¯·¿¯·¿¯·¿_
+		/// XML_List を解析する
 		/// </summary>
-		/// <param name="pNode">XML_List¿¯·¿_¿¯·¿¯·¿¯·¿¯·¿_¿[¿¯·¿h¿¯·¿¯·¿_</param>
-		/// <returns>XML_List¿¯·¿_¿¯·¿¯·¿¯·¿¯·¿_¿[¿¯·¿h¿¯·¿¯·¿_¿¯·¿¯·¿X¿_¿_¿¯·¿Z¿_¿¯·¿_¿_¿¯·¿_¿¯·¿¯·¿¯·¿¯·</returns>
+		/// <param name="pNode">XML_List のノード</param>
+		/// <returns>XML_List の解析結果</returns>
 		private Xml_List getBlockXml_List(XmlNode pNode)
 		{
 			XmlNodeList     nodeList = null;
@@ -111,10 +111,10 @@ namespace MuxParamReader
 			return x_tmp;
 		}
 		/// <summary>
-		/// TRANSACTION BLOCK¿¯·¿¯·¿X¿_¿¯·¿Z¿_¿¯·¿¯·¿¯·¿¯·¿_
+		/// TRANSACTION BLOCK を解析する
 		/// </summary>
-		/// <param name="pNode">TRANSACTION BLOCK¿¯·¿_¿¯·¿¯·¿¯·¿¯·¿_¿[¿¯·¿h¿¯·¿¯·¿_</param>
-		/// <returns>TRANSACTION BLOCK¿¯·¿_¿¯·¿¯·¿¯·¿¯·¿_¿[¿¯·¿h¿¯·¿¯·¿_¿¯·¿¯·¿X¿_¿_¿¯·¿Z¿_¿¯·¿_¿_¿¯·¿_¿¯·¿¯·¿¯·¿¯·</returns>
+		/// <param name="pNode">TRANSACTION BLOCK のノード</param>
+		/// <returns>TRANSACTION BLOCK の解析結果</returns>
 		private Transaction getBlockTransaction(XmlNode pNode)
 		{
 			XmlNodeList     nodeList = null;
@@ -142,10 +142,10 @@ namespace MuxParamReader
 			return t_tmp;
 		}
 		/// <summary>
-		/// DB_Allocate_process¿¯·¿¯·¿X¿_¿¯·¿Z¿_¿¯·¿¯·¿¯·¿¯·¿_
+		/// DB_Allocate_process を解析する
 		/// </summary>
-		/// <param name="pNode">DB_Allocate_process¿¯·¿_¿¯·¿¯·¿¯·¿¯·¿_¿[¿¯·¿h¿¯·¿¯·¿_</param>
-		/// <returns>DB_Allocate_process¿¯·¿_¿¯·¿¯·¿¯·¿¯·¿_¿[¿¯·¿h¿¯·¿¯·¿_¿¯·¿¯·¿X¿_¿_¿¯·¿Z¿_¿¯·¿_¿_¿¯·¿_¿¯·¿¯·¿¯·¿¯·</returns>
+		/// <param name="pNode">DB_Allocate_process のノード</param>
+		/// <returns>DB_Allocate_process の解析結果</returns>
 		private DB_Allocate_Process getBlockDB_Allocate_process(XmlNode pNode)
 		{
 			DB_Allocate_Process dap_tmp = null;
@@ -197,10 +197,10 @@ namespace MuxParamReader
 			return dap_tmp;
 		}
 		/// <summary>
-		/// MoviePlayList_id ¿¯·¿¯·¿X¿_¿¯·¿Z¿_¿¯·¿¯·¿¯·¿¯·¿_
+		/// MoviePlayList_id を解析する
 		/// </summary>
-		/// <param name="pNode">MoviePlayList_id¿¯·¿_¿¯·¿¯·¿¯·¿¯·¿_¿[¿¯·¿h¿¯·¿¯·¿_</param>
-		/// <returns>MoviePlayList_id¿¯·¿_¿¯·¿¯·¿¯·¿¯·¿_¿[¿¯·¿h¿¯·¿¯·¿_¿¯·¿¯·¿X¿_¿_¿¯·¿Z¿_¿¯·¿_¿_¿¯·¿_¿¯·¿¯·¿¯·¿¯·</returns>
+		/// <param name="pNode">MoviePlayList_id のノード</param>
+		/// <returns>MoviePlayList_id の解析結果</returns>
 		private int[] getBlockMoviePlayList_id(XmlNode pNode)
 		{
 			XmlNodeList     nodeList = null;
@@ -219,10 +219,10 @@ namespace MuxParamReader
 			return	(int [])MplsList.ToArray(typeof(int));
 		}
 		/// <summary>
-		/// CLPIList_id¿¯·¿¯·¿X¿_¿¯·¿Z¿_¿¯·¿¯·¿¯·¿¯·¿_
+		/// CLPIList_id を解析する
 		/// </summary>
-		/// <param name="pNode">CLPIList_id¿¯·¿_¿¯·¿¯·¿¯·¿¯·¿_¿[¿¯·¿h¿¯·¿¯·¿_</param>
-		/// <returns>CLPIList_id¿¯·¿_¿¯·¿¯·¿¯·¿¯·¿_¿[¿¯·¿h¿¯·¿¯·¿_¿¯·¿¯·¿X¿_¿_¿¯·¿Z¿_¿¯·¿_¿_¿¯·¿_¿¯·¿¯·¿¯·¿¯·</returns>
+		/// <param name="pNode">CLPIList_id のノード</param>
+		/// <returns>CLPIList_id の解析結果</returns>
 		private int[] getBlockCLPIList_id(XmlNode pNode)
 		{
 			XmlNodeList     nodeList = null;
@@ -241,10 +241,10 @@ namespace MuxParamReader
 			return	(int [])MplsList.ToArray(typeof(int));
 		}
 		/// <summary>
-		/// TS_process¿¯·¿¯·¿X¿_¿¯·¿Z¿_¿¯·¿¯·¿¯·¿¯·¿_
+		/// TS_process を解析する
 		/// </summary>
-		/// <param name="pNode">TS_process¿¯·¿_¿¯·¿¯·¿¯·¿¯·¿_¿[¿¯·¿h¿¯·¿¯·¿_</param>
-		/// <returns>TS_process¿¯·¿_¿¯·¿¯·¿¯·¿¯·¿_¿[¿¯·¿h¿¯·¿¯·¿_¿¯·¿¯·¿X¿_¿_¿¯·¿Z¿_¿¯·¿_¿_¿¯·¿_¿¯·¿¯·¿¯·¿¯·</returns>
+		/// <param name="pNode">TS_process のノード</param>
+		/// <returns>TS_process の解析結果</returns>
 		private TS_process getBlockTS_process(XmlNode pNode)
 		{
 			TS_process      ts_tmp = null;
@@ -269,7 +269,7 @@ namespace MuxParamReader
 				if( String.Equals( NodeName, "M2TS_List" )) {
 					ts_tmp.m2tsList = new M2TSList();
 					collection = nodeList[iCount].Attributes;
-					// ¿¯·¿y¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿n¿¯·¿Z¿_¿¯·¿[¿¯·¿h¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·¿¯·
+					// 属性を順に読み込む
 					for(iCount2 = 0; iCount2 < collection.Count; iCount2++) {
 						xAttribute = collection[ iCount2 ];
 						Attname = xAttribute.LocalName;
@@ -319,10 +319,10 @@ namespace MuxParamReader
 			return ts_tmp;
 		}
 		/// <summary>
-		/// CLIP_id ¿¯·¿¯·¿X¿_¿¯·¿Z¿_¿¯·¿¯·¿¯·¿¯·¿_
+		/// CLIP_id を解析する
 		/// </summary>
-		/// <param name="pNode">CLIP_id¿¯·¿_¿¯·¿¯·¿¯·¿¯·¿_¿[¿¯·¿h¿¯·¿¯·¿_</param>
-		/// <returns>CLIP_id¿¯·¿_¿¯·¿¯·¿¯·¿¯·¿_¿[¿¯·¿h¿¯·¿¯·¿_¿¯·¿¯·¿X¿_¿_¿¯·¿Z¿_¿¯·¿_¿_¿¯·¿_¿¯·¿¯·¿¯·¿¯·</returns>
+		/// <param name="pNode">CLIP_id のノード</param>
+		/// <returns>CLIP_id の解析結果</returns>
 		private String[] getBlockCLIP_id(XmlNode pNode)
 		{
 			XmlNodeList     nodeList = null;

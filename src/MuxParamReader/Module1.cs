@@ -19,7 +19,7 @@ namespace MuxParamReader
         public string manufacturer;
 
         /// <summary>作成ドライブ</summary>
-        /// <remarks>DriveType.FileSystem:ファイルシステムドライブ / DriveType.VodeoCD:VideoCDドライブ / DriveType.HardDisk:HDDドライブ</remarks>
+        /// <remarks>DriveType.FileSystem:ファイルシステムドライブ / DriveType.VideoCD:VideoCDドライブ / DriveType.HardDisk:HDDドライブ</remarks>
         public MuxBase.MuxDriveType driveType;
     }
 
@@ -58,7 +58,7 @@ namespace MuxParamReader
     {
         /// <summary>m2tsListオブジェクト(処理対象のCLIP)</summary>
         public M2TSList m2tsList;
-        /// <summary>カピー制御情報</summary>
+        /// <summary>コピー制御情報</summary>
         public byte copyPermissionIndicator;
         /// <summary>auxiliary_data_log_file_flag</summary>
         public uint tsLogFlag;
@@ -92,7 +92,7 @@ namespace MuxParamReader
         /// <remarks>Stream-Allocateコンフィグ情報のtransaction.dbAllocateProcess</remarks>
         public DB_Allocate_Process db_Allocate_Process;
 
-        /// <remarks>Stream-Allocaeコンフィグ情報の定義:ファイルシステム作成の有効"|"mpls-Xmlの検出 / DB-Allocateコンフィグ情報の定義:ファイルシステム作成の有効</remarks>
+        /// <remarks>Stream-Allocateコンフィグ情報の定義:ファイルシステム作成の有効"|"mpls-Xmlの検出 / DB-Allocateコンフィグ情報の定義:ファイルシステム作成の有効</remarks>
         public bool fsProcess;
     }
 
@@ -102,9 +102,9 @@ namespace MuxParamReader
     {
         /// <remarks>BD-Video用 BD.INFO・BD-Video用 DB.INFOブロック1情報</remarks>
         public Information_Block information_block;
-        /// <remarks>BD_Video用 prject.xml情報</remarks>
+        /// <remarks>BD_Video用 project.xml情報</remarks>
         public Xml_List xmlList;
-        /// <remarks>  BD-Allcation設定情報 コンフィグ情報</remarks>
+        /// <remarks>  BD-Allocation設定情報 コンフィグ情報</remarks>
         public Transaction transaction;
     }
 
@@ -131,7 +131,7 @@ namespace MuxParamReader
 
     class AVCVideoDescriptor
     {
-        /// <summary>profile_indc AVCビットに基づいて定義(Annex A参照)</summary>
+        /// <summary>profile_idc AVCビットに基づいて定義(Annex A参照)</summary>
         public byte Profile_idc;
         /// <summary>level_idc AVCビットに基づいて定義(Annex A参照)</summary>
         public byte Level_idc;
@@ -141,17 +141,17 @@ namespace MuxParamReader
         public bool Constraint_set1_flag;
         /// <summary>constraint_set2_flagはAVCビットストリームが制限プロファイルに適合することを意味します</summary>
         public bool Constraint_set2_flag;
-        /// <summary>AVC_compatible_flagsはisoIEC14496-15の一部分を示します.BD tBD_Video Blu-ray Disc Formatではこれらの値をゼロにセットされます</summary>
+        /// <summary>AVC_compatible_flagsはisoIEC14496-15の一部分を示します.BD_Video Blu-ray Disc Formatではこれらの値をゼロにセットされます</summary>
         public byte AVC_compatible_flags;
         /// <summary>"AVC_still_present"はデジタル放送のプライベート情報で定義されています </summary>
         public bool AVC_still_present;
-        /// <summary>"AVC_24_hour_picture_flag"は、AVCパイクプチャのDTSとPTS単位の最大値を示すフラグです</summary>
+        /// <summary>"AVC_24_hour_picture_flag"は、AVCピクチャのDTSとPTS単位の最大値を示すフラグです</summary>
         public bool AVC_24_hour_picture_flag;
     };
 
     class AVCTimingAndHRDDescriptor
     {
-        /// <summary>HRDパラメータは、hrd_parameters又は有効なnal_hrd_parametersのいずれかって現れ、このフィールドは常に「0」にセットされます</summary>
+        /// <summary>HRDパラメータは、hrd_parameters又は有効なnal_hrd_parametersのいずれかとして現れ、このフィールドは常に「0」にセットされます</summary>
         public bool Hrd_management_valid_flag;
         /// <summary>"PTSとDTSの値の差"が1サイクルに対応するときに0x0</summary>
         public bool Picture_and_timing_info_preset;
