@@ -61,13 +61,11 @@ namespace Ctrl
 		    #region VER情報取得
             FileVersionInfo Info = null;
             Assembly asmb = null;
-            Info = null;
             asmb = Assembly.GetExecutingAssembly();
 
             Info = FileVersionInfo.GetVersionInfo(asmb.Location);
 
-            String Ver = Info.FileVersion;
-            return Ver;
+            return Info.FileVersion;
 
             #endregion
 	    }

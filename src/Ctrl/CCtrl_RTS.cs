@@ -48,7 +48,7 @@ namespace Ctrl
 			return rtsCompWarningDelegate(_errorInfo);
 		}
 		[return: MarshalAs(UnmanagedType.U1)]
-		public bool canConectionClose()
+		public bool canConnectionClose()
 		{
 			return false;
 		}

@@ -363,7 +363,7 @@ internal sealed partial class CCtrl_TSComp : MuxWNotice, IMUXCtrl
 		tsExecInfoList[currentExecNum].excuteTsStatus.Perc = si.Percentage;
 	}
 	[return: MarshalAs(UnmanagedType.U1)]
-	private bool IsAllTerminateion()
+	private bool IsAllTermination()
 	{
 		for (int i = 0; i < tsExecInfoList.Length; i++)
 		{

@@ -34,9 +34,7 @@ namespace MuxCtrl
 
         public int CompBaseWngDelegate(MuxCommon.StatusInfo errorInfo)
         {
-            int bRetCode = m_PTWD(errorInfo);        
-
-            return bRetCode;
+            return m_PTWD(errorInfo);
         }
 
         public override System.Boolean Cancel()

@@ -80,7 +80,6 @@ namespace MuxCtrl
 		{
 			StatusInfo	ResultStatus ;
 			
-			ResultStatus = new StatusInfo();	
 			ResultStatus = GetDetailMsg(MuxStatusCode.MUXSTCD_DBC_START, msgStr, perc, fileName);
 			m_statusMsg.StatusNum      = ResultStatus.StatusNum;
 			m_statusMsg.pMsgStr       = ResultStatus.ResultTemplate1;

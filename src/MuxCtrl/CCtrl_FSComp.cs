@@ -75,7 +75,6 @@ namespace MuxCtrl
 			)
 		{
 			StatusInfo			ResultStatus ;
-			ResultStatus = new StatusInfo();	
 			ResultStatus = GetDetailMsg(MuxStatusCode.MUXSTCD_FSC_DB_ALLOCATION, msgStr, perc, fileName);
 			m_statusMsg.StatusNum      = ResultStatus.StatusNum;
 			m_statusMsg.pMsgStr       = ResultStatus.ResultTemplate1;

@@ -342,7 +342,7 @@ namespace MuxCtrl
 			{
 				return CompStatus.COMP_STS_CANCEL;
 			}
-			if (IsAllTerminateion())
+			if (IsAllTermination())
 			{
 				SetStatus(GetDetailMsg(MuxStatusCode.MUXSTCD_TSC_END, "", 0, ""));
 				return CompStatus.COMP_STS_COMPLETE;
@@ -611,8 +611,7 @@ namespace MuxCtrl
 
 		public int CompWngDelegate(MuxCommon.StatusInfo errorInfo)
 		{
-			int r = (int)tsCompWarningDelegate(errorInfo);
-			return r;
+			return tsCompWarningDelegate(errorInfo);
 		}
 
 		bool GetProgress()
@@ -673,7 +672,7 @@ namespace MuxCtrl
 			tsExecInfoList[currentExecNum].excuteTsStatus.Perc = si.Percentage;
 		}
 
-		bool IsAllTerminateion()
+		bool IsAllTermination()
 		{
 			for (int i = 0; tsExecInfoList.Length > i; i++)
 			{
@@ -697,8 +696,8 @@ namespace MuxCtrl
 
 			for (i = 0; i < m2tsCreateGroupList.Count; i++)
 			{
-				MuxParamReader.CreateGroup curretnGp = m2tsCreateGroupList[i] as MuxParamReader.CreateGroup;
-				AttachClip = curretnGp.pClipFileName[0] as string;
+				MuxParamReader.CreateGroup currentGp = m2tsCreateGroupList[i] as MuxParamReader.CreateGroup;
+				AttachClip = currentGp.pClipFileName[0] as string;
 				clip = paramReader.StrToSeenFromClip(AttachClip);
 
 				rc = true;
@@ -725,8 +724,7 @@ namespace MuxCtrl
 							for (int k = 0; k < m2tsCreateGroupList.Count; k++)
 							{
 								MuxParamReader.CreateGroup next = m2tsCreateGroupList[k] as MuxParamReader.CreateGroup;
-								String nextFileName = (next.pClipFileName[0] as String);
-								equalCheckClipFilename = nextFileName;
+								equalCheckClipFilename = next.pClipFileName[0] as String;
 								if (System.String.Equals(clipFilename, equalCheckClipFilename))
 								{
 									rc = false;
@@ -743,7 +741,7 @@ namespace MuxCtrl
 				}
 				if (rc == true)
 				{
-					currentGroup = curretnGp;
+					currentGroup = currentGp;
 					currentTSFile = AttachClip;
 
 					currentESCnt = 0;
@@ -811,8 +809,8 @@ namespace MuxCtrl
 		
 		public CCtrl_RTSComp(MuxBase.ErrorDelegate ed, MuxBase.WarningDelegate wd, string sName, int port, string cName)
 		{
-			rtsCompErrorDelegate = (MuxBase.ErrorDelegate)System.Delegate.Combine(rtsCompErrorDelegate, ed);
-			rtsCompWarningDelegate = (MuxBase.WarningDelegate)System.Delegate.Combine(rtsCompWarningDelegate, wd);
+			rtsCompErrorDelegate += ed;
+			rtsCompWarningDelegate += wd;
 			
 			serverName = sName;
 			portNum = port;
@@ -826,8 +824,7 @@ namespace MuxCtrl
 
 		public int rtsWngDelegate(MuxCommon.StatusInfo si)
 		{
-			int r = (int)rtsCompWarningDelegate(si);
-			return r;
+			return rtsCompWarningDelegate(si);
 		}
 
 		// TS サーバーにつなぐ (TCP チャネルはプロセスで一度だけ登録: 0 番ポートでコールバックを受ける)
@@ -855,10 +852,9 @@ namespace MuxCtrl
 		
 		private static bool channelRegistered;
 
-		public bool canConectionClose()
+		public bool canConnectionClose()
 		{
-			bool rc = false;
-			return rc;
+			return false;
 		}
 
 		public virtual MuxBase.ProgressRetCode GetProgress(out MuxCommon.StatusInfo ExecuteStatusInfo)
@@ -868,20 +864,17 @@ namespace MuxCtrl
 
 		public virtual bool Resume()
 		{
-			bool rc = rtsComp.Resume();
-			return rc;
+			return rtsComp.Resume();
 		}
 
 		public virtual bool Pause()
 		{
-			bool rc = rtsComp.Pause();
-			return rc;
+			return rtsComp.Pause();
 		}
 
 		public virtual bool Cancel()
 		{
-			bool rc = rtsComp.Cancel();
-			return rc;
+			return rtsComp.Cancel();
 		}
 
 		public virtual bool Termination(int millisecondsTimeout)
@@ -913,8 +906,7 @@ namespace MuxCtrl
 		public virtual bool SetCopyPermissionIndicator (byte permission)
 		{
 			// TSMainType - 2014/1/17 - start
-			bool rc = rtsComp.SetCopyPermissionIndicator(permission);
-			return rc;
+			return rtsComp.SetCopyPermissionIndicator(permission);
 			// TSMainType - 2014/1/17 - end
 		}
 		// 2009-11-24 BDROToolST0002LK Add End
@@ -922,93 +914,79 @@ namespace MuxCtrl
 		public virtual bool M2TS(ref M2TSPram m2tsPram)
 		{
 			// TSMainType - 2014/1/17 - start
-			bool rc = rtsComp.M2TS(ref m2tsPram);
-			return rc;
+			return rtsComp.M2TS(ref m2tsPram);
 			// TSMainType - 2014/1/17 - end
 		}
 
 		public virtual bool AddStcSequence()
 		{
 			// TSMainType - 2014/1/17 - start
-			bool rc = rtsComp.AddStcSequence();
-			return rc;
+			return rtsComp.AddStcSequence();
 			// TSMainType - 2014/1/17 - end
 		}
 
 		public virtual bool SetApplicationType(MuxBase.MuxAppType applicationType)
 		{
 			// TSMainType - 2014/1/17 - start
-			bool rc = rtsComp.SetApplicationType(applicationType);
-			return rc;
+			return rtsComp.SetApplicationType(applicationType);
 			// TSMainType - 2014/1/17 - end
 		}
 		
 		// TSMainType - 2014/1/17 - start
 		public virtual bool AttachM2ts(ref AttachM2TSParam attachM2TSParam)
 		{
-			bool rc = rtsComp.AttachM2ts(ref attachM2TSParam);
-			return rc;
+			return rtsComp.AttachM2ts(ref attachM2TSParam);
 		}
 		
 		public virtual bool ConnectM2ts(string TSFileName)
 		{
-			bool rc = rtsComp.ConnectM2ts(TSFileName);
-			return rc;
+			return rtsComp.ConnectM2ts(TSFileName);
 		}
 		
 		public virtual bool SetDriveType(MuxDriveType driveType)
 		{
-			bool rc = rtsComp.SetDriveType(driveType);
-			return rc;
+			return rtsComp.SetDriveType(driveType);
 		}
 
 		public virtual bool SetBufferSize(uint outPutRwBufferSize, uint intermediatefileRwBufferSize)
 		{
-			bool rc = rtsComp.SetBufferSize(outPutRwBufferSize, intermediatefileRwBufferSize);
-			return rc;
+			return rtsComp.SetBufferSize(outPutRwBufferSize, intermediatefileRwBufferSize);
 		}
 		// TSMainType - 2014/1/17 - end
 
 		public virtual bool SetAngleMode(TS_Wapper.TSWRAP_AngleMode angleMode)
 		{
-			bool rc = rtsComp.SetAngleMode(angleMode);
-			return rc;
+			return rtsComp.SetAngleMode(angleMode);
 		}
 
 		public virtual bool SetConnectionMode(MuxBase.MuxConnectionMode connectionMode)
 		{
-			bool rc = rtsComp.SetConnectionMode(connectionMode);
-			return rc;
+			return rtsComp.SetConnectionMode(connectionMode);
 		}
 
 		public virtual bool Create()
 		{
-			bool rc = rtsComp.Create();
-			return rc;
+			return rtsComp.Create();
 		}
 
 		public virtual bool SetCaptionServiceDescriptor(ref TS_Wapper.SetCaptionParam setCaptionParam)
 		{
-			bool rc = rtsComp.SetCaptionServiceDescriptor(ref setCaptionParam);
-			return rc;
+			return rtsComp.SetCaptionServiceDescriptor(ref setCaptionParam);
 		}
 
 		public virtual string GetTSCoreVersionNumber()
 		{
-			string re = rtsComp.GetTSCoreVersionNumber();
-			return re;
+			return rtsComp.GetTSCoreVersionNumber();
 		}
 
 		public virtual string GetMinorVersion()
 		{
-			string re = rtsComp.GetMinorVersion();
-			return re;
+			return rtsComp.GetMinorVersion();
 		}
 
 		public virtual bool Clean()
 		{
-			bool rc = rtsComp.Clean();
-			return rc;
+			return rtsComp.Clean();
 		}
 
 		// TSMainType - 2014/1/17 - start
@@ -1042,7 +1020,7 @@ namespace MuxCtrl
 		public virtual TimeSpan Renewal(System.Runtime.Remoting.Lifetime.ILease lease)
 		{
 			System.TimeSpan ts;
-			if (rtscomp.canConectionClose())
+			if (rtscomp.canConnectionClose())
 			{
 				ts = System.TimeSpan.Zero; // 強制終了
 			}
