@@ -88,8 +88,7 @@ namespace MuxParamReader
                     arr_clpi.Add(clpi);
                 }
             }
-            CLPI[] retvalue = arr_clpi.ToArray(typeof(CLPI)) as CLPI[];
-            return retvalue;
+            return arr_clpi.ToArray(typeof(CLPI)) as CLPI[];
         }
 
 
@@ -416,7 +415,6 @@ namespace MuxParamReader
                 if (nodeList.Item(i).NodeType != XmlNodeType.Element)
                     continue;
                 localname = nodeList.Item(i).LocalName;
-                String text = nodeList.Item(i).InnerText;
                 int j;
                 if (localname.Equals("Loop_ext_data_entries"))
                 {
@@ -476,13 +474,8 @@ namespace MuxParamReader
                 if (nodeList.Item(i).NodeType != XmlNodeType.Element)
                     continue;
                 localname = nodeList.Item(i).LocalName;
-                String text = nodeList.Item(i).InnerText;
                 if (localname.Equals("ProgramInfo_SS"))
                 {
-                    if (data_blocks.ProgramInfo_SS == null)
-                    {
-                        data_blocks.ProgramInfo_SS = new ProgramInfo_SS();
-                    }
                     data_blocks.ProgramInfo_SS = getBlockProgramInfo_SS(node);
                 }
                 else { continue; }
@@ -504,7 +497,6 @@ namespace MuxParamReader
                 if (nodeList.Item(i).NodeType != XmlNodeType.Element)
                     continue;
                 localname = nodeList.Item(i).LocalName;
-                String text = nodeList.Item(i).InnerText;
                 int j;
                 if (localname.Equals("Loop_program_sequences"))
                 {
@@ -562,7 +554,7 @@ namespace MuxParamReader
             var nodeList = pNode.ChildNodes;
             byte value = 0;
             string tmp = null;
-            TpExtra_header headerData = null;
+            bool found = false;
 
             for (int i = 0; i < nodeList.Count; i++)
             {
@@ -572,12 +564,12 @@ namespace MuxParamReader
                 tmp = nodeList.Item(i).LocalName;
                 if (tmp.Equals("copy_permission_indicator"))
                 {
-                    headerData = new TpExtra_header();
+                    found = true;
                     value = XmlConvert.ToByte(nodeList.Item(i).InnerText);
                     break;
                 }
             }
-            if(headerData==null){
+            if(!found){
                 value=project_data.transaction.tsProcess.copyPermissionIndicator;
             }
 
@@ -962,9 +954,9 @@ namespace MuxParamReader
 
         private AVCTimingAndHRDDescriptor getBlockAVCTimingAndHRDDescriptor(XmlNodeList pList)
         {
-            AVCTimingAndHRDDescriptor avcAvcTimeAndHdrDescStc = null;
+            AVCTimingAndHRDDescriptor avcTimingAndHrdDescStc = null;
             string localname = null;
-            avcAvcTimeAndHdrDescStc = new AVCTimingAndHRDDescriptor();
+            avcTimingAndHrdDescStc = new AVCTimingAndHRDDescriptor();
             try
             {
                 for (int i = 0; i < pList.Count; i++)
@@ -974,39 +966,39 @@ namespace MuxParamReader
                     localname = pList.Item(i).LocalName;
                     if (localname.Equals("hrd_management_valid_flag"))
                     {
-                        avcAvcTimeAndHdrDescStc.Hrd_management_valid_flag = XmlConvert.ToBoolean(pList.Item(i).InnerText);
+                        avcTimingAndHrdDescStc.Hrd_management_valid_flag = XmlConvert.ToBoolean(pList.Item(i).InnerText);
                     }
                     else if (localname.Equals("picture_and_timing_info_preset"))
                     {
-                        avcAvcTimeAndHdrDescStc.Picture_and_timing_info_preset = XmlConvert.ToBoolean(pList.Item(i).InnerText);
+                        avcTimingAndHrdDescStc.Picture_and_timing_info_preset = XmlConvert.ToBoolean(pList.Item(i).InnerText);
                     }
                     else if (localname.Equals("_90kHz_flag"))
                     {
-                        avcAvcTimeAndHdrDescStc._90kHz_flag = XmlConvert.ToBoolean(pList.Item(i).InnerText);
+                        avcTimingAndHrdDescStc._90kHz_flag = XmlConvert.ToBoolean(pList.Item(i).InnerText);
                     }
                     else if (localname.Equals("_N"))
                     {
-                        avcAvcTimeAndHdrDescStc._N = (UInt32)XmlConvert.ToInt32(pList.Item(i).InnerText);
+                        avcTimingAndHrdDescStc._N = (UInt32)XmlConvert.ToInt32(pList.Item(i).InnerText);
                     }
                     else if (localname.Equals("_K"))
                     {
-                        avcAvcTimeAndHdrDescStc._K = (UInt32)XmlConvert.ToInt32(pList.Item(i).InnerText);
+                        avcTimingAndHrdDescStc._K = (UInt32)XmlConvert.ToInt32(pList.Item(i).InnerText);
                     }
                     else if (localname.Equals("num_units_in_tick"))
                     {
-                        avcAvcTimeAndHdrDescStc.Num_units_in_tick = (UInt32)XmlConvert.ToInt32(pList.Item(i).InnerText);
+                        avcTimingAndHrdDescStc.Num_units_in_tick = (UInt32)XmlConvert.ToInt32(pList.Item(i).InnerText);
                     }
                     else if (localname.Equals("fixed_frame_rate_flag"))
                     {
-                        avcAvcTimeAndHdrDescStc.Fixed_frame_rate_flag = XmlConvert.ToBoolean(pList.Item(i).InnerText);
+                        avcTimingAndHrdDescStc.Fixed_frame_rate_flag = XmlConvert.ToBoolean(pList.Item(i).InnerText);
                     }
                     else if (localname.Equals("temporal_poc_flag"))
                     {
-                        avcAvcTimeAndHdrDescStc.Temporal_poc_flag = XmlConvert.ToBoolean(pList.Item(i).InnerText);
+                        avcTimingAndHrdDescStc.Temporal_poc_flag = XmlConvert.ToBoolean(pList.Item(i).InnerText);
                     }
                     else if (localname.Equals("picture_to_display_conversion_flag"))
                     {
-                        avcAvcTimeAndHdrDescStc.Picture_to_display_conversion_flag = XmlConvert.ToBoolean(pList.Item(i).InnerText);
+                        avcTimingAndHrdDescStc.Picture_to_display_conversion_flag = XmlConvert.ToBoolean(pList.Item(i).InnerText);
                     }
                     else
                         ThrowMuxErr(MuxStatusCode.MuxErr_ParseDescriptorUnknownElement, localname);
@@ -1020,7 +1012,7 @@ namespace MuxParamReader
             {
                 ThrowMuxErr(MuxStatusCode.MuxErr_ParseDescriptorInvalidFormat, ex.Message);
             }
-            return avcAvcTimeAndHdrDescStc;
+            return avcTimingAndHrdDescStc;
         }
 
         private MVCExtensionDescriptor getBlockMVCExtensionDescriptor(XmlNodeList pList)
@@ -1084,16 +1076,12 @@ namespace MuxParamReader
 
         private void setBlockCodingInfoVideo(XmlNodeList pList, StreamCodingInfo pInfo)
         {
-            bool flag = true;
             VideoInfo vInfo = null;
             XmlNode cd;
             int j;
             String localname;
             XmlNodeList nodeList1;
             String localname1 = null;
-            nodeList1 = null;
-            cd = null;
-            localname = null;
             vInfo = pInfo.pInfo as VideoInfo;
             //静止画ストリームの場合でも値にNULLは入らないようにしておく
             vInfo.pCaptionServiceDescriptor = null;
@@ -1134,7 +1122,7 @@ namespace MuxParamReader
                         {
                             setBlockCodingInfoSelectVideo(cd.ChildNodes, vInfo);
 
-                            if (vInfo.pCaptionServiceDescriptor == null && vInfo.bCc_Flag == flag)
+                            if (vInfo.pCaptionServiceDescriptor == null && vInfo.bCc_Flag)
                             {
                                 ThrowMuxErr(MuxStatusCode.MUXPERR_CLIPBUS_CODINGINFO_NG, "The <cc_flag> is  true and <CaptionServiceDescriptor> not exists");
                             }
@@ -1152,12 +1140,9 @@ namespace MuxParamReader
         private void setBlockCodingInfoVideo_MVC_Dep(XmlNodeList pList, StreamCodingInfo pInfo)
         {
 
-            bool flag = true;
             VideoInfo vInfo = null;
             String localname;
             XmlNode node;
-            node = null;
-            localname = null;
             vInfo = pInfo.pInfo as VideoInfo;
             //静止画ストリームの場合でも値にNULLは入らないようにしておく
             vInfo.pCaptionServiceDescriptor = null;
@@ -1190,7 +1175,7 @@ namespace MuxParamReader
                 {
                     setBlockCodingInfoSelectVideo(node.ChildNodes, vInfo);
 
-                    if (vInfo.pCaptionServiceDescriptor == null && vInfo.bCc_Flag == flag)
+                    if (vInfo.pCaptionServiceDescriptor == null && vInfo.bCc_Flag)
                     {
                         ThrowMuxErr(MuxStatusCode.MUXPERR_CLIPBUS_CODINGINFO_NG, "The <cc_flag> is  true and <CaptionServiceDescriptor> not exists");
                     }
@@ -1213,7 +1198,7 @@ namespace MuxParamReader
                 text = pList.Item(j).LocalName;
                 if (text.Equals("MPEG2_video_stream"))
                 {
-                    if (!((Object)pVInfo).GetType().Equals(typeof(VideoInfoMpeg2)))
+                    if (!pVInfo.GetType().Equals(typeof(VideoInfoMpeg2)))
                     {
                         ThrowMuxErr(MuxStatusCode.MUXPERR_CLIPBUS_CODINGINFO_NG, "The <stream_coding_type> is  0x02(Mpeg2Video) and <MPEG2_video_stream> not exists");
                     }
@@ -1238,7 +1223,7 @@ namespace MuxParamReader
                 }
                 else if (text.Equals("MPEG4_video_stream"))
                 {
-                    if (!((Object)pVInfo).GetType().Equals(typeof(VideoInfoAVC)))
+                    if (!pVInfo.GetType().Equals(typeof(VideoInfoAVC)))
                     {
                         ThrowMuxErr(MuxStatusCode.MUXPERR_CLIPBUS_CODINGINFO_NG, "The <stream_coding_type> is  0x1B(AVCVideo) and <AVC_video_stream> not exists");
                     }
@@ -1288,7 +1273,7 @@ namespace MuxParamReader
                 }
                 if (text.Equals("VC-1_video_stream"))
                 {
-                    if (!((Object)pVInfo).GetType().Equals(typeof(VideoInfoVC1)))
+                    if (!pVInfo.GetType().Equals(typeof(VideoInfoVC1)))
                     {
                         ThrowMuxErr(MuxStatusCode.MUXPERR_CLIPBUS_CODINGINFO_NG, "The <stream_coding_type> is  0xEA(VC1Video) and <VC1_video_stream> not exists");
                     }
@@ -1365,7 +1350,6 @@ namespace MuxParamReader
         {
             XmlNodeList nodeList1;
             String localname1 = null;
-            nodeList1 = null;
             for (int j = 0; j < pList.Count; j++)
             {
                 if (pList.Item(j).NodeType != XmlNodeType.Element)
@@ -1373,7 +1357,7 @@ namespace MuxParamReader
                 localname1 = pList.Item(j).LocalName;
                 if (localname1.Equals("LPCM_audio"))
                 {
-                    if (!((Object)pAInfo).GetType().Equals(typeof(AudioInfoLPCM)))
+                    if (!pAInfo.GetType().Equals(typeof(AudioInfoLPCM)))
                     {
                         ThrowMuxErr(MuxStatusCode.MUXPERR_CLIPBUS_CODINGINFO_NG, "The <stream_coding_type> is not (LPCM) and <LPCM_audio> exists");
                     }
@@ -1398,7 +1382,7 @@ namespace MuxParamReader
                 }
                 else if (localname1.Equals("AC3_audio"))
                 {
-                    if (!((Object)pAInfo).GetType().Equals(typeof(AudioInfoAC3)))
+                    if (!pAInfo.GetType().Equals(typeof(AudioInfoAC3)))
                     {
                         ThrowMuxErr(MuxStatusCode.MUXPERR_CLIPBUS_CODINGINFO_NG, "The <stream_coding_type> is not (AC3) and <AC3_audio> exists");
                     }
@@ -1452,7 +1436,7 @@ namespace MuxParamReader
                 }
                 else if (localname1.Equals("DTS_audio"))
                 {
-                    if (!((Object)pAInfo).GetType().Equals(typeof(AudioInfoDTS)))
+                    if (!pAInfo.GetType().Equals(typeof(AudioInfoDTS)))
                     {
                         ThrowMuxErr(MuxStatusCode.MUXPERR_CLIPBUS_CODINGINFO_NG, "The <stream_coding_type> is  not (DTS) and <DTS_audio> exists");
                     }
