@@ -348,7 +348,7 @@ internal sealed partial class CCtrl_TSComp : MuxWNotice, IMUXCtrl
 		ITSComp comp				= tsExecInfo.excuteTsComp;
 		currentFile					= "";
 
-		return comp.SetDriveType(paramReader.GetDriveTypeA()) ? true : false;
+		return comp.SetDriveType(paramReader.GetDriveType()) ? true : false;
 	}
 	/// <summary>
 	/// 現在のステータスを更新します。

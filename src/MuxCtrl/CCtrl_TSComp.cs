@@ -652,7 +652,7 @@ namespace MuxCtrl
 			
 			currentFile = "";
 			
-			if (!tsWrap.SetDriveType(paramReader.GetDriveTypeA()))
+			if (!tsWrap.SetDriveType(paramReader.GetDriveType()))
 			{
 				retValue = false;
 			}

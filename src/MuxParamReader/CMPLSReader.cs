@@ -48,7 +48,7 @@ namespace MuxParamReader
         private void ValidationCallBack(object sender, ValidationEventArgs args)
         {
             //--- エラーを発生させる。
-            ThrowMuxErr(MuxCommon.MuxStatusCode.ERR_MPLS_BREAKAGE, args.Message.ToString());
+            ThrowMuxErr(MuxCommon.MuxStatusCode.ERR_MPLS_BREAKAGE, args.Message);
         }
 
         #region Ｐｌａｙｉｔｅｍ周り
@@ -93,8 +93,7 @@ namespace MuxParamReader
             }   // end for(i = 0; i < pNodes.Count; i++)
 
             //--- ArrayListからPlayItemInfo型にキャスト。
-            PlayItemInfo[] pItemInfo = pList.ToArray(typeof(PlayItemInfo)) as PlayItemInfo[];
-            return pItemInfo;
+            return pList.ToArray(typeof(PlayItemInfo)) as PlayItemInfo[];
         }
         #endregion
         //---------------------------------------------------------------------
@@ -137,8 +136,7 @@ namespace MuxParamReader
             }   // end for(i = 0; i < pNodes.Count; i++)
 
             //--- ArrayListからSubPathInfo型にキャスト。
-            SubPathInfo[] pItemInfo = pList.ToArray(typeof(SubPathInfo)) as SubPathInfo[];
-            return pItemInfo;
+            return pList.ToArray(typeof(SubPathInfo)) as SubPathInfo[];
 
         }
 
@@ -206,8 +204,7 @@ namespace MuxParamReader
             }   // end for(j = 0; j < pNodes.Count; j++)
 
             //--- ArrayListからstring型にキャスト。
-            string[] Clip_Information_file_name = pList.ToArray(typeof(string)) as string[];
-            return Clip_Information_file_name;
+            return pList.ToArray(typeof(string)) as string[];
 
         }
 
@@ -314,8 +311,7 @@ namespace MuxParamReader
             }   // end for(i = 0; i < pNodes.Count; i++)
 
             //--- ArrayListからSubPlayItemInfo型にキャスト。
-            SubPlayItemInfo[] pItemInfo = pList.ToArray(typeof(SubPlayItemInfo)) as SubPlayItemInfo[];
-            return pItemInfo;
+            return pList.ToArray(typeof(SubPlayItemInfo)) as SubPlayItemInfo[];
         }
 
         //---------------------------------------------------------------------
@@ -329,7 +325,6 @@ namespace MuxParamReader
         //---------------------------------------------------------------------
         private SubPlayItemInfo getBlockSubPlayItem(XmlNode pNode)
         {
-            bool isMultiClipEntries = true;
             SubPlayItemInfo pItemInfo = null;   // <SubPlayItem>情報を持つ構造体インスタンス生成
             XmlNode pSubPlayItemNode = null;      // <SubPlayItem>を持つノード
             int i, j;
@@ -427,7 +422,7 @@ namespace MuxParamReader
 
             }	// end for
 
-            if (pItemInfo.IsMultiClipEntries == isMultiClipEntries)
+            if (pItemInfo.IsMultiClipEntries)
             {
                 if (pItemInfo.MultiClipInfoFileNames == null
                     || pItemInfo.MultiClipInfoFileNames.Length < 1)
@@ -508,8 +503,7 @@ namespace MuxParamReader
             }   // end for(j = 0; j < pNodes.Count; j++)
 
             //--- ArrayListからstring型にキャスト。
-            string[] Clip_Information_file_name = pList.ToArray(typeof(string)) as string[];
-            return Clip_Information_file_name;
+            return pList.ToArray(typeof(string)) as string[];
 
         }
 
@@ -606,8 +600,7 @@ namespace MuxParamReader
 
             }   // end for(i = 0; i < pNodeList.Count; i++)
 
-            PL_MarkInfo[] pPL_Mark = pList.ToArray(typeof(PL_MarkInfo)) as PL_MarkInfo[];
-            return pPL_Mark;
+            return pList.ToArray(typeof(PL_MarkInfo)) as PL_MarkInfo[];
         }
 
         //---------------------------------------------------------------------

@@ -118,8 +118,6 @@ namespace MuxParamReader
 		/// </summary>
 		public DBParameter CreateDBParameter()
 		{
-			bool execFlag = true;
-
 			DBParameter				db_param = null;
 			DB_CreateParameter		db_cp = null;
 			ArrayList				arrayList = null;
@@ -129,7 +127,7 @@ namespace MuxParamReader
 			arrayList = new ArrayList();
 			dbAllocate = project_definition.transaction.db_Allocate_Process;
 
-			if( dbAllocate.Execute_process == execFlag){
+			if( dbAllocate.Execute_process){
 				//Index Table
 				db_cp = new DB_CreateParameter();			
 				db_cp.xmlFileName = project_definition.xmlList.IndexTableFile;
@@ -170,9 +168,7 @@ namespace MuxParamReader
 		}
 		[return: MarshalAs(UnmanagedType.U1)]
 		public bool	GetDBAllocateProcessFlag() {
-			DB_Allocate_Process		dbAllocate = null;
-			dbAllocate = project_definition.transaction.db_Allocate_Process;
-			return dbAllocate.Execute_process;
+			return project_definition.transaction.db_Allocate_Process.Execute_process;
 		}
 		public FSParameter CreateFSParameter() {
 			FSParameter fs_param = null;
@@ -196,9 +192,7 @@ namespace MuxParamReader
 		}
 		[return: MarshalAs(UnmanagedType.U1)]
 		public bool	GetFSProcessFlag() {
-			bool fs_process=false;
-			fs_process = project_definition.transaction.fsProcess;
-			return	fs_process;
+			return	project_definition.transaction.fsProcess;
 		}
 
 		/// <summary>
@@ -232,15 +226,15 @@ namespace MuxParamReader
 		{
 			int indexA, indexB;
 			string ClipnameA = null;
-			string Clipnameb = null;
+			string ClipnameB = null;
 
 			for (indexA = 0; indexA < pGroupA.pClipFileName.Count; indexA++)
 			{
 				ClipnameA = pGroupA.pClipFileName[indexA] as string;
 				for (indexB = 0; indexB < pGroupB.pClipFileName.Count; indexB++)
 				{
-					Clipnameb = pGroupB.pClipFileName[indexB] as string;
-					if(String.Equals(ClipnameA,Clipnameb))
+					ClipnameB = pGroupB.pClipFileName[indexB] as string;
+					if(String.Equals(ClipnameA,ClipnameB))
 					{
 						return true;
 					}
@@ -571,13 +565,13 @@ namespace MuxParamReader
 			if( info.TSRecordingRate != 0 ){
 				return info.TSRecordingRate;
 			}
-			if( GetDriveTypeA() == MuxDriveType.MUXDVT_BD9 ){
+			if( GetDriveType() == MuxDriveType.MUXDVT_BD9 ){
 				return m_pRecordingRateBD9[ (int)info.ApplicationType - 1 ];
 			}
 			return m_pRecordingRate[ (int)info.ApplicationType - 1 ];
 		}
 
-		public MuxDriveType GetDriveTypeA()
+		public MuxDriveType GetDriveType()
 		{
 			return project_definition.information_block.driveType;
 		}

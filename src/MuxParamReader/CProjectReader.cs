@@ -152,7 +152,7 @@ namespace MuxParamReader
 			XmlNodeList nodeList = null;
 			XmlNodeList nodeList2 = null;
 			String NodeName = null;
-			String NodeName2 = null;
+			String NodeText = null;
 			bool execFlag=false;
 			int iCount;
 			int iCount2;
@@ -160,7 +160,6 @@ namespace MuxParamReader
 			nodeList = pNode.ChildNodes;
 			dap_tmp = new DB_Allocate_Process();
 			dap_tmp.Execute_Allocate = true;
-			execFlag = false;
 
 			for(iCount = 0; iCount < nodeList.Count; iCount++) {
 				if( nodeList[iCount].NodeType !=  XmlNodeType.Element ) {
@@ -168,11 +167,11 @@ namespace MuxParamReader
 				}
 				
 				NodeName = nodeList[iCount].LocalName;
-				NodeName2 = nodeList[iCount].InnerText;
+				NodeText = nodeList[iCount].InnerText;
 				if( String.Equals( NodeName, "Execute_process" )) {
-					dap_tmp.Execute_process = XmlConvert.ToBoolean( NodeName2 );
+					dap_tmp.Execute_process = XmlConvert.ToBoolean( NodeText );
 				}else if(String.Equals( NodeName, "Execute_Allocate" )) {
-					dap_tmp.Execute_Allocate = XmlConvert.ToBoolean( NodeName2 );
+					dap_tmp.Execute_Allocate = XmlConvert.ToBoolean( NodeText );
 					execFlag = true;
 				}else if(String.Equals( NodeName, "DB_dirs" )) {
 					nodeList2 = nodeList[iCount].ChildNodes;
@@ -226,19 +225,19 @@ namespace MuxParamReader
 		private int[] getBlockCLPIList_id(XmlNode pNode)
 		{
 			XmlNodeList     nodeList = null;
-			ArrayList		MplsList = null;
+			ArrayList		ClpiList = null;
 			int				iCount;
 
 			nodeList = pNode.ChildNodes;
-			MplsList = new ArrayList();
+			ClpiList = new ArrayList();
 
 			for( iCount = 0; iCount < nodeList.Count; iCount++) {
 				if( nodeList[iCount].NodeType !=  XmlNodeType.Element ) {
 					continue;
 				}
-				MplsList.Add( XmlConvert.ToInt32(nodeList[iCount].InnerText) );
+				ClpiList.Add( XmlConvert.ToInt32(nodeList[iCount].InnerText) );
 			}
-			return	(int [])MplsList.ToArray(typeof(int));
+			return	(int [])ClpiList.ToArray(typeof(int));
 		}
 		/// <summary>
 		/// TS_process を解析する
@@ -251,7 +250,6 @@ namespace MuxParamReader
 			XmlNodeList     nodeList = null;
 			XmlNodeList     nodeList2 = null;
 			String          NodeName = null;
-			String          NodeName2 = null;
 			int iCount, iCount2;
 			XmlAttribute	xAttribute = null;
 			XmlAttributeCollection collection = null;
@@ -326,20 +324,20 @@ namespace MuxParamReader
 		private String[] getBlockCLIP_id(XmlNode pNode)
 		{
 			XmlNodeList     nodeList = null;
-			ArrayList		MplsList = null;
+			ArrayList		ClipList = null;
 			int				iCount;
 
 			nodeList = pNode.ChildNodes;
-			MplsList = new ArrayList();
+			ClipList = new ArrayList();
 
 			for( iCount = 0; iCount < nodeList.Count; iCount++) {
 				if( nodeList[iCount].NodeType !=  XmlNodeType.Element ) {
 					continue;
 				}
-				MplsList.Add( nodeList[iCount].InnerText);
+				ClipList.Add( nodeList[iCount].InnerText);
 			}
 
-			return  (String [])MplsList.ToArray(typeof (String));
+			return  (String [])ClipList.ToArray(typeof (String));
 		}
 	
 		/// <summary>
