@@ -99,7 +99,7 @@ namespace Ctrl
 			return m_PTWD(_errorInfo);
 		}
 		#endregion event
-		#region Fanc
+		#region Func
 		/// <summary>
 		/// 実行中ステージの中断を行います。
 		/// </summary>
@@ -177,7 +177,7 @@ namespace Ctrl
 			set {m_CurrentFile = value.Replace("/" , @"\");}
 		}
 
-		#endregion Fanc
+		#endregion Func
 
 		#endregion
 

@@ -397,4 +397,4 @@ internal sealed partial class CCtrl_TSComp : MuxWNotice, IMUXCtrl
 		}
 	}
 } // CCtrl_TSComp class
-}  // using Ctrl 
+}  // namespace Ctrl 

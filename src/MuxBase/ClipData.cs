@@ -49,7 +49,7 @@ namespace MuxBase
 	public class HdmvTsDescriptor
 	{
 		public BDSystemUseDescriptor systemUseDescriptor;
-		public HdmvCopyControlDescriptor copyControlDescrptor;
+		public HdmvCopyControlDescriptor copyControlDescriptor;
 	}
 	#endregion
 

@@ -247,8 +247,6 @@ namespace MuxCtrl
 		//================================================
 		private bool InitComponents(MuxParamReader.CParamReader pParam)
 		{
-			bool rc = true;
-
 			try
 			{
 				// TS COMPONENT CREATE
@@ -307,7 +305,7 @@ namespace MuxCtrl
 				}
 				return false;
 			}
-			return rc;
+			return true;
 		}
 
 		//================================================

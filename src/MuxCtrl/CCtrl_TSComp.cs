@@ -559,8 +559,6 @@ namespace MuxCtrl
 		public void CompErrDelegate(MuxCommon.StatusInfo errorInfo)
 		{
 			int i;
-			System.Exception e = null;
-			System.Runtime.Remoting.RemotingException re = null;
 			
 			try
 			{
@@ -578,9 +576,8 @@ namespace MuxCtrl
 								{
 									tsExecInfoList[i].excuteTsComp.Cancel();
 								}
-								catch (System.Runtime.Remoting.RemotingException le)
+								catch (System.Runtime.Remoting.RemotingException)
 								{
-									re = le;
 								}
 							}
 						}
@@ -590,10 +587,8 @@ namespace MuxCtrl
 					this.TSCompSts = CompStatus.COMP_STS_ERROR;
 				}
 			}
-			catch (System.Exception le)
+			catch (System.Exception e)
 			{
-				e = le;
-				
 				if (e.GetType() == typeof(MuxBase.MuxApplicationException))
 				{
 					throw (e);

@@ -598,7 +598,7 @@ namespace MuxParamReader
                 }
                 else if (tmp.Equals("HDMV_copy_control_descriptor"))
                 {
-                    retvalue.copyControlDescrptor = getBlockCopyCtrlDescriptor(nodeList.Item(i));
+                    retvalue.copyControlDescriptor = getBlockCopyCtrlDescriptor(nodeList.Item(i));
                 }
 
             }
