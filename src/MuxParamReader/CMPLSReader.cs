@@ -677,9 +677,9 @@ namespace MuxParamReader
         {
             PL_ExtensionData pPL_ExtensionData;
             int j, i;
-            XmlNode pNodeOfStreamIdAndValue;
-            XmlNodeList pNodeListOfStreamIdAndValue;
-            XmlNodeList pNodeListOfChildOfStreamIdAndValue;          // <Loop_data_block>の下にあるタグのリスト
+            XmlNode pChildNode;
+            XmlNodeList pChildNodes;
+            XmlNodeList pGrandChildNodes;          // <Loop_data_block>の下にあるタグのリスト
             string sLocalName;
             string sLocalNameChild;
 
@@ -688,49 +688,49 @@ namespace MuxParamReader
             // インスタンス生成
             pPL_ExtensionData = new PL_ExtensionData();
 
-            pNodeListOfStreamIdAndValue = pNode.ChildNodes;
-            pNodeOfStreamIdAndValue = null;
-            pNodeListOfChildOfStreamIdAndValue = null;
+            pChildNodes = pNode.ChildNodes;
+            pChildNode = null;
+            pGrandChildNodes = null;
             data = null;
             sLocalName = null;
             sLocalNameChild = null;
             //------------------------------
             //--- forで配列の数だけ回す。
             //------------------------------
-            for (i = 0; i < pNodeListOfStreamIdAndValue.Count; i++)
+            for (i = 0; i < pChildNodes.Count; i++)
             {
-                pNodeOfStreamIdAndValue = pNodeListOfStreamIdAndValue[i];
+                pChildNode = pChildNodes[i];
                 //--- Elementでなければ、continue。
-                if (pNodeOfStreamIdAndValue.NodeType != XmlNodeType.Element)
+                if (pChildNode.NodeType != XmlNodeType.Element)
                 {
                     continue;
                 }
 
-                sLocalName = pNodeOfStreamIdAndValue.LocalName;
+                sLocalName = pChildNode.LocalName;
 
                 //--- sLocalNameが"Loop_data_block"ならば
                 if (string.Equals(sLocalName, "Loop_data_block"))
                 {
-                    pNodeListOfChildOfStreamIdAndValue = pNodeOfStreamIdAndValue.ChildNodes;
+                    pGrandChildNodes = pChildNode.ChildNodes;
 
-                    for (j = 0; j < pNodeListOfChildOfStreamIdAndValue.Count; j++)
+                    for (j = 0; j < pGrandChildNodes.Count; j++)
                     {
-                        pNodeOfStreamIdAndValue = pNodeListOfChildOfStreamIdAndValue[j];
+                        pChildNode = pGrandChildNodes[j];
                         //--- Elementでなければ、continue。
-                        if (pNodeOfStreamIdAndValue.NodeType != XmlNodeType.Element)
+                        if (pChildNode.NodeType != XmlNodeType.Element)
                         {
                             continue;
                         }
 
                         //--- 属性名取り出し。
-                        sLocalNameChild = pNodeOfStreamIdAndValue.LocalName;
+                        sLocalNameChild = pChildNode.LocalName;
 
                         if (string.Equals(sLocalNameChild, "data_block"))
                         {
                             //--- sLocalNameChildが"data_block"ならば、
                             //--- <data_block>を解析
 
-                            data = this.getdata_block(pNodeOfStreamIdAndValue);
+                            data = this.getdata_block(pChildNode);
                             if(data != null)
                             {
                                 if (pPL_ExtensionData.data_block == null)
@@ -741,10 +741,10 @@ namespace MuxParamReader
                             }
                         }
 
-                    } //end for(j = 0; j < pNodeListOfChildOfStreamIdAndValue.Count; j++)
+                    } //end for(j = 0; j < pGrandChildNodes.Count; j++)
 
                 } //end if(sLocalName == "Loop_data_block")
-            } // end for( i = 0; i < pNodeListOfStreamIdAndValue.Count; i++ )
+            } // end for( i = 0; i < pChildNodes.Count; i++ )
 
 
             return pPL_ExtensionData;
@@ -757,47 +757,47 @@ namespace MuxParamReader
         //---------------------------------------------------------------------
         private PL_data_block getdata_block(XmlNode pNode)
         {
-            PL_data_block pPL_ExtensionData;
+            PL_data_block pPL_data_block;
             int j;
             XmlNodeList pNodeList;
-            XmlNode pNodeOfStreamIdAndValue;
+            XmlNode pChildNode;
             string sLocalName;
             
             // インスタンス生成
-            pPL_ExtensionData = new PL_data_block();
+            pPL_data_block = new PL_data_block();
 
             pNodeList = pNode.ChildNodes;
-            pNodeOfStreamIdAndValue = null;
+            pChildNode = null;
             sLocalName = null;
             //------------------------------
             //--- forで配列の数だけ回す。
             //------------------------------
             for (j = 0; j < pNodeList.Count; j++)
             {
-                pNodeOfStreamIdAndValue = pNodeList[j];
+                pChildNode = pNodeList[j];
                 //--- Elementでなければ、continue。
-                if (pNodeOfStreamIdAndValue.NodeType != XmlNodeType.Element)
+                if (pChildNode.NodeType != XmlNodeType.Element)
                 {
                     continue;
                 }
 
                 //--- 属性名取り出し。
-                sLocalName = pNodeOfStreamIdAndValue.LocalName;
+                sLocalName = pChildNode.LocalName;
 
                 if (string.Equals(sLocalName, "SubPath_entries_extension"))
                 {
-                    pPL_ExtensionData.SubPathEntriesExtension = this.getBlockSubPathExtension(pNodeOfStreamIdAndValue);
+                    pPL_data_block.SubPathEntriesExtension = this.getBlockSubPathExtension(pChildNode);
                 }
                 else if (string.Equals(sLocalName, "STN_table_SS"))
                 {
-                    pPL_ExtensionData.STN_table_SS = this.getBlock_STN_table_SS(pNodeOfStreamIdAndValue);
+                    pPL_data_block.STN_table_SS = this.getBlock_STN_table_SS(pChildNode);
                 }
 
             } //end for(j = 0; j < pNodeList.Count; j++)
 
-            if(pPL_ExtensionData.SubPathEntriesExtension != null || pPL_ExtensionData.STN_table_SS != null)
+            if(pPL_data_block.SubPathEntriesExtension != null || pPL_data_block.STN_table_SS != null)
             {
-                return pPL_ExtensionData;
+                return pPL_data_block;
             }
             else
             {
@@ -813,8 +813,8 @@ namespace MuxParamReader
         private STN_table_SS getBlock_STN_table_SS(XmlNode pNode)
         {
             STN_table_SS pSTN_table_SS = null;
-            XmlNode pNodeOfStreamIdAndValue;
-            XmlNodeList pNodeListOfStreamIdAndValue;
+            XmlNode pChildNode;
+            XmlNodeList pChildNodes;
             string sLocalName;
 
             int i, j, k;
@@ -827,8 +827,8 @@ namespace MuxParamReader
             // インスタンス生成
             pSTN_table_SS = null;
 
-            pNodeListOfStreamIdAndValue = pNode.ChildNodes;
-            pNodeOfStreamIdAndValue = null;
+            pChildNodes = pNode.ChildNodes;
+            pChildNode = null;
             sLocalName = null;
             pNodeList_1 = null;
             pNodeList_2 = null;
@@ -839,21 +839,21 @@ namespace MuxParamReader
             //------------------------------
             //--- forで配列の数だけ回す。
             //------------------------------
-            for (j = 0; j < pNodeListOfStreamIdAndValue.Count; j++)
+            for (j = 0; j < pChildNodes.Count; j++)
             {
-                pNodeOfStreamIdAndValue = pNodeListOfStreamIdAndValue[j];
+                pChildNode = pChildNodes[j];
                 //--- Elementでなければ、continue。
-                if (pNodeOfStreamIdAndValue.NodeType != XmlNodeType.Element)
+                if (pChildNode.NodeType != XmlNodeType.Element)
                 {
                     continue;
                 }
 
                 //--- 属性名取り出し。
-                sLocalName = pNodeOfStreamIdAndValue.LocalName;
+                sLocalName = pChildNode.LocalName;
 
                 if (string.Equals(sLocalName, "Loop_playItems"))
                 {
-                    pNodeList_1 = pNodeOfStreamIdAndValue.ChildNodes;
+                    pNodeList_1 = pChildNode.ChildNodes;
 
                     for (i = 0; i < pNodeList_1.Count; i++)
                     {
@@ -901,7 +901,7 @@ namespace MuxParamReader
                     }
                 }
 
-            } //end for(j = 0; j < pNodeListOfStreamIdAndValue.Count; j++)
+            } //end for(j = 0; j < pChildNodes.Count; j++)
 
             return pSTN_table_SS;
         }
@@ -913,8 +913,8 @@ namespace MuxParamReader
         private Dependent_view_video_stream getBlock_Dependent_view_video_stream(XmlNode pNode)
         {
             Dependent_view_video_stream pDependent = null;
-            XmlNode pNodeOfStreamIdAndValue;
-            XmlNodeList pNodeListOfStreamIdAndValue;
+            XmlNode pChildNode;
+            XmlNodeList pChildNodes;
             string sLocalName;
 
             int i, j, k, l;
@@ -925,29 +925,29 @@ namespace MuxParamReader
             XmlNode pNodeList_4;
 
             // インスタンス生成
-            pNodeListOfStreamIdAndValue = pNode.ChildNodes;
+            pChildNodes = pNode.ChildNodes;
 
             pDependent = null;
 
             //------------------------------
             //--- forで配列の数だけ回す。
             //------------------------------
-            for (j = 0; j < pNodeListOfStreamIdAndValue.Count; j++)
+            for (j = 0; j < pChildNodes.Count; j++)
             {
-                pNodeOfStreamIdAndValue = pNodeListOfStreamIdAndValue[j];
+                pChildNode = pChildNodes[j];
 
                 //--- Elementでなければ、continue。
-                if (pNodeOfStreamIdAndValue.NodeType != XmlNodeType.Element)
+                if (pChildNode.NodeType != XmlNodeType.Element)
                 {
                     continue;
                 }
 
                 //--- 属性名取り出し。
-                sLocalName = pNodeOfStreamIdAndValue.LocalName;
+                sLocalName = pChildNode.LocalName;
 
                 if (string.Equals(sLocalName, "Loop_primary_video_stream_entries"))
                 {
-                    pNodeList_1 = pNodeOfStreamIdAndValue.ChildNodes;
+                    pNodeList_1 = pChildNode.ChildNodes;
 
                     for (i = 0; i < pNodeList_1.Count; i++)
                     {
@@ -983,18 +983,18 @@ namespace MuxParamReader
 
                                     for (l = 0; l < pNodeList.Count; l++)
                                     {
-                                        pNodeOfStreamIdAndValue = pNodeList[l];
+                                        pChildNode = pNodeList[l];
                                         //--- Elementでなければ、continue。
-                                        if (pNodeOfStreamIdAndValue.NodeType != XmlNodeType.Element)
+                                        if (pChildNode.NodeType != XmlNodeType.Element)
                                         {
                                             continue;
                                         }
 
                                         //--- 属性名取り出し。
-                                        sLocalName = pNodeOfStreamIdAndValue.LocalName;
+                                        sLocalName = pChildNode.LocalName;
                                         if (string.Equals(sLocalName, "stream_entry"))
                                         {
-                                            pDependent = this.getBlock_Dependent_stream_entry(pNodeOfStreamIdAndValue);
+                                            pDependent = this.getBlock_Dependent_stream_entry(pChildNode);
                                             return pDependent;
                                         }
 
@@ -1006,7 +1006,7 @@ namespace MuxParamReader
                     }
                 }
 
-            } //end for(j = 0; j < pNodeListOfStreamIdAndValue.Count; j++)
+            } //end for(j = 0; j < pChildNodes.Count; j++)
 
             return pDependent;
         }
@@ -1018,8 +1018,8 @@ namespace MuxParamReader
         private Dependent_view_video_stream getBlock_Dependent_stream_entry(XmlNode pNode)
         {
             Dependent_view_video_stream stream = null;
-            XmlNode pNodeOfStreamIdAndValue;
-            XmlNodeList pNodeListOfStreamIdAndValue;
+            XmlNode pChildNode;
+            XmlNodeList pChildNodes;
             string sLocalName;
 
             int j, k, l;
@@ -1030,26 +1030,26 @@ namespace MuxParamReader
 
             // インスタンス生成
             stream = null;
-            pNodeOfStreamIdAndValue = null;
+            pChildNode = null;
             sLocalName = null;
 
-            pNodeListOfStreamIdAndValue = pNode.ChildNodes;
+            pChildNodes = pNode.ChildNodes;
 
             //------------------------------
             //--- forで配列の数だけ回す。
             //------------------------------
-            for (j = 0; j < pNodeListOfStreamIdAndValue.Count; j++)
+            for (j = 0; j < pChildNodes.Count; j++)
             {
-                pNodeOfStreamIdAndValue = pNodeListOfStreamIdAndValue[j];
+                pChildNode = pChildNodes[j];
 
                 //--- Elementでなければ、continue。
-                if (pNodeOfStreamIdAndValue.NodeType != XmlNodeType.Element)
+                if (pChildNode.NodeType != XmlNodeType.Element)
                 {
                     continue;
                 }
 
                 //--- 属性名取り出し。
-                sLocalName = pNodeOfStreamIdAndValue.LocalName;
+                sLocalName = pChildNode.LocalName;
 
                 if (string.Equals(sLocalName, "Select_type"))
                 {
@@ -1057,7 +1057,7 @@ namespace MuxParamReader
                     //--- <stream_entry> stream_entryのブロックで呼ばれる
                     //--- サブルーチンでSelect_type情報を生成して
                     //--- PL_ExtensionData にセット。
-                    pNodeList_1 = pNodeOfStreamIdAndValue.ChildNodes;
+                    pNodeList_1 = pChildNode.ChildNodes;
 
                     for (k = 0; k < pNodeList_1.Count; k++)
                     {
@@ -1108,7 +1108,7 @@ namespace MuxParamReader
                     }	// end for(k = 0;...)
                 }
 
-            } //end for(j = 0; j < pNodeListOfStreamIdAndValue.Count; j++)
+            } //end for(j = 0; j < pChildNodes.Count; j++)
 
             return stream;
         }
@@ -1121,8 +1121,8 @@ namespace MuxParamReader
         private SubPathEntriesExtension getBlockSubPathExtension(XmlNode pNode)
         {
             SubPathEntriesExtension pExtension;
-            XmlNode pNodeOfStreamIdAndValue;
-            XmlNodeList pNodeListOfStreamIdAndValue;
+            XmlNode pChildNode;
+            XmlNodeList pChildNodes;
             string sLocalName;
 
             int j, k;
@@ -1132,39 +1132,39 @@ namespace MuxParamReader
 
             // 変数初期化
             pExtension = null;
-            pNodeOfStreamIdAndValue = null;
+            pChildNode = null;
             sLocalName = null;
             pNodeList = null;
             pNodeList_1 = null;
         
         
-            pNodeListOfStreamIdAndValue = pNode.ChildNodes;
+            pChildNodes = pNode.ChildNodes;
             // インスタンス生成
             pExtension = new SubPathEntriesExtension();
 
             //------------------------------
             //--- forで配列の数だけ回す。
             //------------------------------
-            for (j = 0; j < pNodeListOfStreamIdAndValue.Count; j++)
+            for (j = 0; j < pChildNodes.Count; j++)
             {
-                pNodeOfStreamIdAndValue = pNodeListOfStreamIdAndValue[j];
+                pChildNode = pChildNodes[j];
 
                 //--- Elementでなければ、continue。
-                if (pNodeOfStreamIdAndValue.NodeType != XmlNodeType.Element)
+                if (pChildNode.NodeType != XmlNodeType.Element)
                 {
                     continue;
                 }
 
                 //--- 属性名取り出し。
-                sLocalName = pNodeOfStreamIdAndValue.LocalName;
+                sLocalName = pChildNode.LocalName;
 
                 if (string.Equals(sLocalName, "number_of_SubPath_extensions"))
                 {
-                    pExtension.number_of_SubPath_extensions = (short)XmlConvert.ToUInt16(pNodeOfStreamIdAndValue.InnerText);
+                    pExtension.number_of_SubPath_extensions = (short)XmlConvert.ToUInt16(pChildNode.InnerText);
                 }
                 else if (string.Equals(sLocalName, "Loop_SubPath_extensions"))
                 {
-                    pNodeList_1 = pNodeOfStreamIdAndValue.ChildNodes;
+                    pNodeList_1 = pChildNode.ChildNodes;
 
                     for (k = 0; k < pNodeList_1.Count; k++)
                     {
@@ -1194,7 +1194,7 @@ namespace MuxParamReader
                     }   // end for(k = 0;...)
                 }
 
-            } //end for(j = 0; j < pNodeListOfStreamIdAndValue.Count; j++)
+            } //end for(j = 0; j < pChildNodes.Count; j++)
 
             return pExtension;
         }
@@ -1494,7 +1494,7 @@ namespace MuxParamReader
         //---------------------------------------------------------------------
         private multi_clip_entries getMultiClipEntries(XmlNode pNode)
         {
-            multi_clip_entries pCopy;
+            multi_clip_entries pMultiClipEntries;
             XmlNode node;
 
             int j, k;
@@ -1506,7 +1506,7 @@ namespace MuxParamReader
 
             nodes = pNode.ChildNodes;
             // インスタンス生成
-            pCopy = new multi_clip_entries();
+            pMultiClipEntries = new multi_clip_entries();
 
             //------------------------------
             //--- forで配列の数だけ回す。
@@ -1526,7 +1526,7 @@ namespace MuxParamReader
 
                 if (string.Equals(LocalName, "number_of_Clip_entries"))
                 {
-                    pCopy.number_of_Clip_entries = XmlConvert.ToByte(node.InnerText);
+                    pMultiClipEntries.number_of_Clip_entries = XmlConvert.ToByte(node.InnerText);
                 }
                 else if (string.Equals(LocalName, "Loop_subClip_entry"))
                 {
@@ -1547,18 +1547,18 @@ namespace MuxParamReader
 
                         if (string.Equals(LocalName, "subClip_entry"))
                         {
-                            if (pCopy.subClip_entry == null)
+                            if (pMultiClipEntries.subClip_entry == null)
                             {
-                                pCopy.subClip_entry = new List<subClip_entry>();
+                                pMultiClipEntries.subClip_entry = new List<subClip_entry>();
                             }
-                            pCopy.subClip_entry.Add(getsubClip_entry(node_1));
+                            pMultiClipEntries.subClip_entry.Add(getsubClip_entry(node_1));
                         }
                     }	// end for(k = 0;...)
                 }
 
             } //end for(j = 0; j < nodes.Count; j++)
 
-            return pCopy;
+            return pMultiClipEntries;
         }
 
         //---------------------------------------------------------------------
